@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Rendara.ResourceDictionary
+{
+    [XamlFilePath("ListViewStyle.xaml")]
+    public partial class ListViewStyle : Xamarin.Forms.ResourceDictionary
+    {
+        public ListViewStyle()
+        {
+            // Loads the XAML styles; without it this dictionary stays empty.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms.Xaml;
+
+namespace Rendara.ResourceDictionary
+{
+    [XamlFilePath("PickerStyle.xaml")]
+    public partial class PickerStyle : Xamarin.Forms.ResourceDictionary
+    {
+        /// <summary>
+        /// Parses the XAML, merging the colour and font-size palettes that the styles reference.
+        /// </summary>
+        public PickerStyle() => InitializeComponent();
+    }
+}

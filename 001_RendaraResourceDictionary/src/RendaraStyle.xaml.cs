@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Rendara.ResourceDictionary
+{
+    public partial class RendaraStyle : global::Xamarin.Forms.ResourceDictionary
+    {
+        public RendaraStyle()
+        {
+            // Loads the merged dictionaries; no resource is available before this runs.
+            InitializeComponent();
+        }
+    }
+}

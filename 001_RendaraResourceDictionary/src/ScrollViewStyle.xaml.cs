@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Rendara.ResourceDictionary
+{
+  [XamlFilePath("ScrollViewStyle.xaml")]
+  public partial class ScrollViewStyle : Xamarin.Forms.ResourceDictionary
+  {
+    public ScrollViewStyle()
+    {
+      // Loads the XAML styles; without it this dictionary stays empty.
+      InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace Rendara.XamarinSqliteBase.Model
+{
+    /// <summary>
+    /// Holds a single integer column, which the query must name Result.
+    /// </summary>
+    public class SqliteIntQueryItem
+    {
+        public int Result { get; set; }
+    }
+}
