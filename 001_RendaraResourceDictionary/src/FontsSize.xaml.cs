@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Rendara.ResourceDictionary
 {
-    [XamlFilePath("FontsSize.xaml")]
     public partial class FontsSize : Xamarin.Forms.ResourceDictionary
     { 
         public FontsSize()

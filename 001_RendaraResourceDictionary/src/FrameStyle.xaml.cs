@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Rendara.ResourceDictionary
 {
-    [XamlFilePath("FrameStyle.xaml")]
     public partial class FrameStyle : Xamarin.Forms.ResourceDictionary
     {
         public FrameStyle()

@@ -2,7 +2,6 @@ namespace Rendara.ResourceDictionary
 {
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    [XamlFilePath("GridStyle.xaml")]
     public partial class GridStyle : global::Xamarin.Forms.ResourceDictionary
     {
         public GridStyle()

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Rendara.ResourceDictionary
 {
-    [XamlFilePath("ListViewStyle.xaml")]
     public partial class ListViewStyle : Xamarin.Forms.ResourceDictionary
     {
         public ListViewStyle()

@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Rendara.ResourceDictionary
 {
-    [XamlFilePath("PickerStyle.xaml")]
     public partial class PickerStyle : Xamarin.Forms.ResourceDictionary
     {
         /// <summary>

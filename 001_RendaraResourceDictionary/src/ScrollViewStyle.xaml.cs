@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Rendara.ResourceDictionary
 {
-  [XamlFilePath("ScrollViewStyle.xaml")]
   public partial class ScrollViewStyle : Xamarin.Forms.ResourceDictionary
   {
     public ScrollViewStyle()

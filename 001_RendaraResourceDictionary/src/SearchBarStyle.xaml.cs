@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Rendara.ResourceDictionary
 {
-    [XamlFilePath("SearchBarStyle.xaml")]
     public partial class SearchBarStyle : Xamarin.Forms.ResourceDictionary
     {
         public SearchBarStyle()

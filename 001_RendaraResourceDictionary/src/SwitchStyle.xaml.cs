@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Rendara.ResourceDictionary
 {
-    [XamlFilePath("SwitchStyle.xaml")]
     public partial class SwitchStyle : Xamarin.Forms.ResourceDictionary
     {
 		public SwitchStyle()

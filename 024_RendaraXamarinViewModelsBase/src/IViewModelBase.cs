@@ -1,0 +1,21 @@
+using System.Threading.Tasks;
+
+namespace Rendara.XamarinViewModelsBase
+{
+    public interface IViewModelBase
+    {
+        Task InitAsync(object navigationData);
+
+        Task InitAsync(object navigationData, object parameter);
+
+        Task InitAsync(object navigationData, object parameter, string mensaje);
+
+        Task InitAsync(object navigationData, string mensaje);
+
+        void OnAppearing(object navigationData);
+
+        void OnAppearing();
+
+        void OnDisappearing();
+    }
+}
