@@ -1,6 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 namespace Rendara.ResourceDictionary
 {
     public partial class RendaraStyle : global::Xamarin.Forms.ResourceDictionary

@@ -12,7 +12,13 @@ namespace Rendara.XamarinViews
         /// </summary>
         protected void CreateBaseControls(View content)
         {
-            
+            // Pone sobre el contenido un indicador de actividad que se ve mientras el view model
+            // está ocupado (Busy).
+            var indicador = new ActivityIndicator { HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
+            indicador.SetBinding(ActivityIndicator.IsRunningProperty, "Busy");
+            indicador.SetBinding(IsVisibleProperty, "Busy");
+            Content = null;
+            Content = new Grid { Children = { content, indicador } };
         }
     }
 }

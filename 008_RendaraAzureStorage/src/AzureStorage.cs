@@ -33,7 +33,8 @@ namespace Rendara.AzureStorage
             ConsolidacionLogs = 1,
             SincronizacionLogs = 2,
             AlfaCloud = 3,
-            RendaraReports = 4
+            RendaraReports = 4,
+            Zenbetra = 5
         }
 
         private const string CuentaNombreAlfaCloudDrive = "exampleaccount1";
@@ -56,11 +57,25 @@ namespace Rendara.AzureStorage
         private const string CuentaClaveRendaraReports = "<ACCOUNT_KEY_5>";
         private const string CadenaConexionRendaraReports = "DefaultEndpointsProtocol=https;AccountName=exampleaccount5;AccountKey=<ACCOUNT_KEY_5>";
 
+        private const string CuentaNombreZenbetra = "exampleaccount6";
+        private const string CuentaClaveZenbetra = "<ACCOUNT_KEY_6>";
+        private const string CadenaConexionZenbetra = "DefaultEndpointsProtocol=https;AccountName=exampleaccount6;AccountKey=<ACCOUNT_KEY_6>";
+
         private static CloudBlobClient BlobClientAlfaCloudDrive { get; set; }
         private static CloudBlobClient BlobClientConsolidacionLogs { get; set; }
         private static CloudBlobClient BlobClientSincronizacionLogs { get; set; }
         private static CloudBlobClient BlobClientAlfaCloud { get; set; }
         private static CloudBlobClient BlobClientRendaraReports { get; set; }
+        private static CloudBlobClient BlobClientZenbetra { get; set; }
+
+        /// <summary>
+        /// The RENDARA_STORAGE setting, when set, replaces the connection string of every account.
+        /// </summary>
+        private static string CadenaConexion(string cadenaCuenta)
+        {
+            string cadena = Environment.GetEnvironmentVariable("RENDARA_STORAGE");
+            return string.IsNullOrEmpty(cadena) ? cadenaCuenta : cadena;
+        }
 
         /// <summary>
         /// Creates the client for an account on first use and caches it for later calls. Returns
@@ -79,37 +94,44 @@ namespace Rendara.AzureStorage
                     case StorageAccount.AlfaCloudDrive:
                         if (BlobClientAlfaCloudDrive == null)
                         {
-                            BlobClientAlfaCloudDrive = CloudStorageAccount.Parse(CadenaConexionAlfaCloudDrive).CreateCloudBlobClient();
+                            BlobClientAlfaCloudDrive = CloudStorageAccount.Parse(CadenaConexion(CadenaConexionAlfaCloudDrive)).CreateCloudBlobClient();
                         }
                         blobClient = BlobClientAlfaCloudDrive;
                         break;
                     case StorageAccount.ConsolidacionLogs:
                         if (BlobClientConsolidacionLogs == null)
                         {
-                            BlobClientConsolidacionLogs = CloudStorageAccount.Parse(CadenaConexionConsolidacionLogs).CreateCloudBlobClient();
+                            BlobClientConsolidacionLogs = CloudStorageAccount.Parse(CadenaConexion(CadenaConexionConsolidacionLogs)).CreateCloudBlobClient();
                         }
                         blobClient = BlobClientConsolidacionLogs;
                         break;
                     case StorageAccount.SincronizacionLogs:
                         if (BlobClientSincronizacionLogs == null)
                         {
-                            BlobClientSincronizacionLogs = CloudStorageAccount.Parse(CadenaConexionSincronizacionLogs).CreateCloudBlobClient();
+                            BlobClientSincronizacionLogs = CloudStorageAccount.Parse(CadenaConexion(CadenaConexionSincronizacionLogs)).CreateCloudBlobClient();
                         }
                         blobClient = BlobClientSincronizacionLogs;
                         break;
                     case StorageAccount.AlfaCloud:
                         if (BlobClientAlfaCloud == null)
                         {
-                            BlobClientAlfaCloud = CloudStorageAccount.Parse(CadenaConexionAlfaCloud).CreateCloudBlobClient();
+                            BlobClientAlfaCloud = CloudStorageAccount.Parse(CadenaConexion(CadenaConexionAlfaCloud)).CreateCloudBlobClient();
                         }
                         blobClient = BlobClientAlfaCloud;
                         break;
                     case StorageAccount.RendaraReports:
                         if (BlobClientRendaraReports == null)
                         {
-                            BlobClientRendaraReports = CloudStorageAccount.Parse(CadenaConexionRendaraReports).CreateCloudBlobClient();
+                            BlobClientRendaraReports = CloudStorageAccount.Parse(CadenaConexion(CadenaConexionRendaraReports)).CreateCloudBlobClient();
                         }
                         blobClient = BlobClientRendaraReports;
+                        break;
+                    case StorageAccount.Zenbetra:
+                        if (BlobClientZenbetra == null)
+                        {
+                            BlobClientZenbetra = CloudStorageAccount.Parse(CadenaConexion(CadenaConexionZenbetra)).CreateCloudBlobClient();
+                        }
+                        blobClient = BlobClientZenbetra;
                         break;
                 }
                 return blobClient;

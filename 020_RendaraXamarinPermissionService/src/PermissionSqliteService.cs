@@ -13,7 +13,7 @@ namespace Rendara.XamarinPermissionService
         private ISqliteService _sqliteService;
         private Grupo _grupo;
 
-        public PermissionSqliteService(Grupo grupo) : base(grupo)
+        public PermissionSqliteService(Grupo grupo = null) : base(grupo)
         {
             _sqliteService = Locator.Instance.Resolve<ISqliteService>();
         }

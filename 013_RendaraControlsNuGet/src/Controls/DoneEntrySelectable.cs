@@ -4,7 +4,7 @@ namespace Rendara.ControlsNuGet.Controls
 {
     public class DoneEntrySelectable : Entry
     {
-        public static readonly BindableProperty LineColorProperty = BindableProperty.Create(propertyName: nameof(LineColor), returnType: typeof(Color), declaringType: typeof(SelectableEntry), defaultValue: Color.Default, defaultBindingMode: BindingMode.OneWay);
+        public static readonly BindableProperty LineColorProperty = BindableProperty.Create(propertyName: nameof(LineColor), returnType: typeof(Color), declaringType: typeof(DoneEntrySelectable), defaultValue: Color.Default, defaultBindingMode: BindingMode.OneWay);
 
         /// <summary>
         /// Only stored and bindable here; nothing in this class draws the line.

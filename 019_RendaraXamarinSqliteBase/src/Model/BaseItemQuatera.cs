@@ -37,5 +37,11 @@ namespace Rendara.XamarinSqliteBase.Model
                 OnPropertyChanged(nameof(Definibles));
             }
         }
+
+        /// <summary>
+        /// El valor del buscador es el Id; las subclases dan el texto mostrado.
+        /// </summary>
+        public virtual int EditValue => Id;
+        public virtual string DisplayValue => Id.ToString();
     }
 }

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace Rendara.XamarinSqliteBase.Model
 {
-    public class SqliteBaseItem : SqliteQueryItem, IEntidadDominioBaseConId
+    public class SqliteBaseItem : SqliteQueryItem, IEntidadDominioBaseConId, INotifyPropertyChanged
     {
         private int _id;
 

@@ -1,3 +1,4 @@
+using Rendara.XamarinPermissionServiceBase;
 using RegistroSesion.Models;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Rendara.ResourceDictionary.Service;
 using Rendara.Utils;
 using Rendara.UtilsBase;
 using Rendara.XamarinDialogService;

@@ -98,6 +98,7 @@ namespace RegistroSesion.Services.WebService
                         break;
                     }
             }
+            BaseWebService.ApiUri = Environment.GetEnvironmentVariable("REGISTROSESION_API") ?? BaseWebService.ApiUri;
         }
         /// <summary>
         /// Rebuilds the shared client so a changed environment takes effect; the old client is

@@ -1,7 +1,5 @@
 using Rendara.XamarinViewModels;
 using Rendara.XamarinViewModels.Headers;
-using RegistroSesion.ViewModels.Responsive;
-using RegistroSesion.Views;
 using RegistroSesion.Views.Base;
 using Xamarin.Forms;
 

@@ -228,6 +228,7 @@ namespace RegistroSesion.ViewModels.Login
                     {
                         IdPersona = GlobalValues.Tokenusuario.Erp.PersonaAsociada
                     };
+                    await _webService.SendTokenNotificacion(push);
                 });
             }
             catch (Exception ex)

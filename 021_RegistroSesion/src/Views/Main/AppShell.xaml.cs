@@ -1,6 +1,3 @@
-using RegistroSesion.ViewModels;
-using RegistroSesion.Views;
-using RegistroSesion.Views.New;
 using Xamarin.Forms;
 
 namespace RegistroSesion.Views.Main

@@ -1,0 +1,9 @@
+using System.Collections.ObjectModel;
+
+namespace RegistroSesion.Services.Menu
+{
+    public interface IMenuService
+    {
+        ObservableCollection<CustomMenuItem> LoadMenu();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Rendara.StandardEntitiesBase
+{
+    /// <summary>
+    /// Marca de toda entidad de dominio.
+    /// </summary>
+    public interface IEntidadDominioBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Rendara.XamarinEncryptingBase
+{
+    /// <summary>
+    /// Tipo de cifrado de un IEncrypting.
+    /// </summary>
+    public enum eType
+    {
+        MD5
+    }
+}

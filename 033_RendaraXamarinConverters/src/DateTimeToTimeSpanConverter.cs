@@ -1,0 +1,22 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace Rendara.XamarinConverters
+{
+    /// <summary>
+    /// La hora de un DateTime como TimeSpan (para un TimePicker); de vuelta, esa hora en el día de hoy.
+    /// </summary>
+    public class DateTimeToTimeSpanConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is DateTime fecha ? fecha.TimeOfDay : value;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is TimeSpan hora ? DateTime.Today.Add(hora) : value;
+        }
+    }
+}

@@ -1,0 +1,201 @@
+// Stand-in for the platform half of Xamarin.Forms (what Forms.Init on Android sets up), so pages,
+// bindings, styles, OnPlatform, Device.BeginInvokeOnMainThread, Device.StartTimer and
+// MessagingCenter work on this host. The device and the tests use it the same way:
+//
+//   FormsHost.Init()                 once per process (later calls do nothing): sets
+//                                    Device.PlatformServices (RuntimePlatform "Android"), Device.Info,
+//                                    Device.Idiom (Phone) and the ISystemResourcesProvider, and starts
+//                                    the one main thread.
+//   FormsHost.MainThread             that thread; its SynchronizationContext posts back to it, so
+//                                    awaits in app code resume there.
+//   FormsHost.Run(action) / Run(func)             runs on the main thread and waits for it.
+//   FormsHost.RunAsync(func) / RunAsync<T>(func)  starts async work on the main thread; the task ends
+//                                    when that work ends (exceptions come back through it).
+//   FormsHost.WaitIdle(quietMs, timeoutMs)   returns once the main thread has had nothing to do for
+//                                    quietMs in a row (work on other threads that posts back later is
+//                                    caught as long as it posts within quietMs); false on timeout.
+//   FormsHost.Now                    the virtual clock that Device.StartTimer runs on (starts at zero).
+//   FormsHost.AdvanceTime(span)      lets time pass: moves the clock forward, running on the main
+//                                    thread every timer callback that falls due, in time order (a
+//                                    callback returning true is called again one interval later).
+//   FormsHost.TimerCount             timers still running.
+//
+// Animations finish at once (the ticker reports the system's animations as off), as on a phone in
+// power-save mode: awaited ScaleTo/FadeTo end at once and looping ones don't repeat.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace DeviceStub
+{
+    public static class FormsHost
+    {
+        static readonly object _initLock = new object();
+        static MainLoop _loop;
+
+        // Timers of Device.StartTimer on the virtual clock.
+        static readonly object _timersLock = new object();
+        static readonly List<HostTimer> _timers = new List<HostTimer>();
+        static TimeSpan _now = TimeSpan.Zero;
+        static long _timerSeq;
+
+        class HostTimer
+        {
+            public TimeSpan Due;
+            public TimeSpan Interval;
+            public Func<bool> Callback;
+            public long Seq;
+        }
+
+        public static Thread MainThread => _loop?.Thread;
+
+        public static void Init()
+        {
+            lock (_initLock)
+            {
+                if (_loop != null)
+                    return;
+
+                _loop = new MainLoop();
+                Xamarin.Forms.Device.PlatformServices = new HostPlatformServices(_loop);
+                Xamarin.Forms.Device.Info = new HostDeviceInfo();
+                Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
+                DependencyService.Register<ISystemResourcesProvider, HostSystemResourcesProvider>();
+            }
+        }
+
+        #region Hilo principal
+
+        public static void Run(Action action)
+        {
+            Run<object>(() => { action(); return null; });
+        }
+
+        public static T Run<T>(Func<T> func)
+        {
+            CheckInit();
+            if (Thread.CurrentThread == _loop.Thread)
+                return func();
+
+            T result = default(T);
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                _loop.Post(_ =>
+                {
+                    try { result = func(); }
+                    catch (Exception ex) { error = ex; }
+                    finally { done.Set(); }
+                }, null);
+                done.Wait();
+            }
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+            return result;
+        }
+
+        public static Task RunAsync(Func<Task> work)
+        {
+            return RunAsync<object>(async () => { await work(); return null; });
+        }
+
+        public static Task<T> RunAsync<T>(Func<Task<T>> work)
+        {
+            CheckInit();
+            var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _loop.Post(async _ =>
+            {
+                try { tcs.SetResult(await work()); }
+                catch (Exception ex) { tcs.SetException(ex); }
+            }, null);
+            return tcs.Task;
+        }
+
+        public static bool WaitIdle(int quietMs = 100, int timeoutMs = 10000)
+        {
+            CheckInit();
+            return _loop.WaitIdle(quietMs, timeoutMs);
+        }
+
+        public static void BeginInvokeOnMainThread(Action action)
+        {
+            CheckInit();
+            _loop.Post(_ => action(), null);
+        }
+
+        static void CheckInit()
+        {
+            if (_loop == null)
+                throw new InvalidOperationException("FormsHost.Init() must run first");
+        }
+
+        #endregion
+
+        #region Temporizadores
+
+        public static TimeSpan Now
+        {
+            get { lock (_timersLock) return _now; }
+        }
+
+        public static int TimerCount
+        {
+            get { lock (_timersLock) return _timers.Count; }
+        }
+
+        internal static void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            lock (_timersLock)
+            {
+                _timers.Add(new HostTimer { Due = _now + interval, Interval = interval, Callback = callback, Seq = _timerSeq++ });
+            }
+        }
+
+        public static void AdvanceTime(TimeSpan span)
+        {
+            CheckInit();
+            TimeSpan end;
+            lock (_timersLock)
+                end = _now + span;
+
+            while (true)
+            {
+                HostTimer next = null;
+                lock (_timersLock)
+                {
+                    foreach (var t in _timers)
+                    {
+                        if (t.Due <= end && (next == null || t.Due < next.Due || (t.Due == next.Due && t.Seq < next.Seq)))
+                            next = t;
+                    }
+                    if (next == null)
+                    {
+                        _now = end;
+                        break;
+                    }
+                    _now = next.Due;
+                    _timers.Remove(next);
+                }
+
+                bool again = Run(next.Callback);
+                WaitIdle(10, 5000);
+
+                if (again)
+                {
+                    lock (_timersLock)
+                    {
+                        // An interval of zero would fire forever at the same instant.
+                        next.Due = _now + (next.Interval > TimeSpan.Zero ? next.Interval : TimeSpan.FromMilliseconds(1));
+                        next.Seq = _timerSeq++;
+                        _timers.Add(next);
+                    }
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,152 @@
+// Stand-in for Xam.Plugin.Media (not served here): the device's camera. TakePhotoAsync saves the
+// photo to a file in the app's data folder and hands it back with its stream.
+// Hooks for the device program: MediaImplementation.Camera supplies the photo's bytes (null =
+// the user cancels; by default a small grey PNG), MediaImplementation.Folder is where photos go,
+// and MediaImplementation.PhotoTaken tells of each photo saved.
+using Plugin.Media.Abstractions;
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace Plugin.Media
+{
+    public static class CrossMedia
+    {
+        static readonly Lazy<IMedia> _implementation = new Lazy<IMedia>(() => new MediaImplementation());
+
+        public static IMedia Current => _implementation.Value;
+    }
+
+    public class MediaImplementation : IMedia
+    {
+        /// <summary>
+        /// An 8x8 grey PNG, the photo of the default camera.
+        /// </summary>
+        static readonly byte[] DefaultPhoto =
+        {
+            0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0x00, 0x00, 0x0D, 0x49, 0x48, 0x44, 0x52,
+            0x00, 0x00, 0x00, 0x08, 0x00, 0x00, 0x00, 0x08, 0x08, 0x02, 0x00, 0x00, 0x00, 0x4B, 0x6D, 0x29,
+            0xDC, 0x00, 0x00, 0x00, 0x0F, 0x49, 0x44, 0x41, 0x54, 0x78, 0xDA, 0x63, 0x38, 0x83, 0x03, 0x30,
+            0x0C, 0x2D, 0x09, 0x00, 0xC8, 0x3D, 0x99, 0x01, 0x9D, 0x69, 0xAE, 0x76, 0x00, 0x00, 0x00, 0x00,
+            0x49, 0x45, 0x4E, 0x44, 0xAE, 0x42, 0x60, 0x82
+        };
+
+        /// <summary>
+        /// The app's data folder unless set (the personal folder, as on the phone).
+        /// </summary>
+        public static string Folder { get; set; } = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+
+        /// <summary>
+        /// Takes the photo: its bytes for the options asked, or null when the user cancels.
+        /// Set to null, the device has no camera.
+        /// </summary>
+        public static Func<StoreCameraMediaOptions, byte[]> Camera { get; set; } = options => DefaultPhoto;
+
+        public static event Action<MediaFile> PhotoTaken;
+
+        public bool IsCameraAvailable => Camera != null;
+
+        public bool IsTakePhotoSupported => true;
+
+        public Task<bool> Initialize()
+        {
+            return Task.FromResult(true);
+        }
+
+        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+        {
+            if (!IsCameraAvailable)
+                throw new NotSupportedException("No camera available");
+
+            return Task.Run(() =>
+            {
+                byte[] photo = Camera(options);
+                if (photo == null)
+                    return null;
+
+                string folder = Path.Combine(Folder, options.Directory ?? string.Empty);
+                Directory.CreateDirectory(folder);
+                string name = string.IsNullOrEmpty(options.Name) ? $"IMG_{DateTime.Now:yyyyMMdd_HHmmss}.jpg" : options.Name;
+                string path = Path.Combine(folder, name);
+                File.WriteAllBytes(path, photo);
+
+                var file = new MediaFile(path);
+                PhotoTaken?.Invoke(file);
+                return file;
+            });
+        }
+    }
+}
+
+namespace Plugin.Media.Abstractions
+{
+    public interface IMedia
+    {
+        bool IsCameraAvailable { get; }
+
+        bool IsTakePhotoSupported { get; }
+
+        Task<bool> Initialize();
+
+        Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
+    }
+
+    public enum PhotoSize
+    {
+        Small,
+        Medium,
+        Large,
+        Full,
+        Custom,
+        MaxWidthHeight
+    }
+
+    public enum CameraDevice
+    {
+        Rear,
+        Front
+    }
+
+    public class StoreCameraMediaOptions
+    {
+        public string Directory { get; set; }
+
+        public string Name { get; set; }
+
+        public bool SaveToAlbum { get; set; }
+
+        public int CompressionQuality { get; set; } = 100;
+
+        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
+
+        public int CustomPhotoSize { get; set; } = 100;
+
+        public CameraDevice DefaultCamera { get; set; }
+    }
+
+    /// <summary>
+    /// A photo saved on the device: its path and its contents.
+    /// </summary>
+    public class MediaFile
+    {
+        public MediaFile(string path)
+        {
+            Path = path;
+        }
+
+        public string Path { get; }
+
+        public Stream GetStream()
+        {
+            return File.OpenRead(Path);
+        }
+
+        /// <summary>
+        /// The photo as stored, already upright (this camera takes none turned).
+        /// </summary>
+        public Stream GetStreamWithImageRotatedForExternalStorage()
+        {
+            return GetStream();
+        }
+    }
+}

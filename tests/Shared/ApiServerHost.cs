@@ -1,0 +1,107 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+
+namespace Tests.Shared
+{
+    /// <summary>
+    /// Starts the API server stand-in (stubs/ApiServer, its built dll) on a free loopback port and
+    /// stops it on Dispose. Each instance is its own server process with its own port and fresh
+    /// in-memory state (sessions, tokens, devices). Usable directly or as an xunit IClassFixture.
+    /// The test project should reference stubs/ApiServer with ReferenceOutputAssembly="false" so
+    /// the dll is built beside it; if it is missing it is built here once.
+    /// </summary>
+    public sealed class ApiServerHost : IDisposable
+    {
+        private static readonly object BuildLock = new object();
+        private readonly Process _process;
+
+        /// <summary>Port the server listens on (127.0.0.1).</summary>
+        public int Port { get; }
+
+        /// <summary>Base address without trailing slash, e.g. http://127.0.0.1:5123</summary>
+        public string BaseUrl => $"http://127.0.0.1:{Port}";
+
+        /// <summary>Address answering the caller's IP as plain text (REGISTROSESION_IP_SERVICE).</summary>
+        public string IpServiceUrl => BaseUrl + "/ip";
+
+        public ApiServerHost()
+        {
+            var dll = ServerDll();
+            var psi = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                RedirectStandardInput = true,
+                UseShellExecute = false,
+                WorkingDirectory = Path.GetDirectoryName(dll),
+            };
+            psi.ArgumentList.Add(dll);
+            psi.ArgumentList.Add("--urls");
+            psi.ArgumentList.Add("http://127.0.0.1:0");
+            psi.Environment.Remove("ASPNETCORE_URLS");
+
+            var ready = new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _process = new Process { StartInfo = psi, EnableRaisingEvents = true };
+            _process.OutputDataReceived += (s, e) =>
+            {
+                var m = e.Data == null ? null : Regex.Match(e.Data, @"http://127\.0\.0\.1:(\d+)");
+                if (m != null && m.Success) ready.TrySetResult(int.Parse(m.Groups[1].Value));
+            };
+            _process.ErrorDataReceived += (s, e) => { };
+            _process.Exited += (s, e) => ready.TrySetResult(-1);
+            _process.Start();
+            _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Dispose();
+
+            Port = ready.Task.Wait(TimeSpan.FromSeconds(90)) ? ready.Task.Result : -1;
+            if (Port <= 0)
+            {
+                Dispose();
+                throw new InvalidOperationException("El servidor API no ha arrancado: " + dll);
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!_process.HasExited)
+                {
+                    _process.Kill(true);
+                    _process.WaitForExit(10000);
+                }
+            }
+            catch (Exception) { }
+        }
+
+        /// <summary>
+        /// .build/SLOT/bin/TESTS/CONFIG/TFM/ (this test's output) -> .build/SLOT/bin/ApiServer/CONFIG/TFM/ApiServer.dll
+        /// </summary>
+        private static string ServerDll()
+        {
+            var tfm = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            var config = tfm.Parent;
+            var binRoot = config.Parent.Parent;
+            var dll = Path.Combine(binRoot.FullName, "ApiServer", config.Name, tfm.Name, "ApiServer.dll");
+            lock (BuildLock)
+            {
+                if (!File.Exists(dll))
+                {
+                    var root = tfm;
+                    while (root != null && !File.Exists(Path.Combine(root.FullName, "RegistroSesion.slnx"))) root = root.Parent;
+                    var psi = new ProcessStartInfo("dotnet") { UseShellExecute = false };
+                    foreach (var a in new[] { "build", Path.Combine(root.FullName, "stubs", "ApiServer", "ApiServer.csproj"), "-c", config.Name })
+                        psi.ArgumentList.Add(a);
+                    psi.Environment["RS_SLOT"] = binRoot.Parent.Name;
+                    using var p = Process.Start(psi);
+                    p.WaitForExit();
+                }
+            }
+            return dll;
+        }
+    }
+}
