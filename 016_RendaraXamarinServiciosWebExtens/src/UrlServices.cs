@@ -1,4 +1,3 @@
-using Rendara.XamarinServiciosWeb.CustomTypeConverter;
 using Newtonsoft.Json;
 
 namespace Rendara.XamarinServiciosWebExtension

@@ -94,11 +94,13 @@ app.MapPost("/api/v2/dispositivos/saveDispositivoLocal", (HttpContext ctx, JsonO
 });
 
 // ---------- V3: registro de sesiones ----------
-app.MapGet("/api/v3/registrosesiones/getusuariossesionesbyidpersona", (HttpContext ctx, string? producto) => ConUsuario(ctx, u =>
+// "producto" es el código del producto (el de login), no el nombre que la app guarda en Aplicacion:
+// aquí hay un solo producto, así que se devuelven todas las sesiones de la persona.
+app.MapGet("/api/v3/registrosesiones/getusuariossesionesbyidpersona", (HttpContext ctx) => ConUsuario(ctx, u =>
 {
     lock (estado)
         return Results.Json(new JsonArray(estado.Sesiones
-            .Where(s => Int(s, "IdPersona") == Int(u, "IdPersona") && (string.IsNullOrEmpty(producto) || string.Equals(Str(s, "Aplicacion"), producto, StringComparison.OrdinalIgnoreCase)))
+            .Where(s => Int(s, "IdPersona") == Int(u, "IdPersona"))
             .OrderByDescending(s => Fecha(s, "Inicio")).Select(ConTareas).ToArray()));
 }));
 
@@ -230,6 +232,9 @@ app.MapPost("/api/v3/comunicacion/sendemail", (HttpContext ctx, JsonNode? mensaj
 }));
 
 app.Start();
+// --parentpid PID (lo pasan las pruebas): el servidor se para cuando termina ese proceso.
+if (int.TryParse(builder.Configuration["parentpid"], out var pidPadre))
+    _ = System.Diagnostics.Process.GetProcessById(pidPadre).WaitForExitAsync().ContinueWith(_ => app.StopAsync());
 Console.WriteLine("ApiServer escuchando en " + string.Join(", ", app.Urls));
 app.WaitForShutdown();
 

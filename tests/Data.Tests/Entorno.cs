@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using DeviceStub;
 using Rendara.XamarinLog;
+using Rendara.XamarinLogBase;
 using Rendara.XamarinPermissionService;
 using Rendara.XamarinPermissionServiceBase;
 using Rendara.XamarinSqlite;

@@ -11,7 +11,10 @@ namespace Tests.Shared
     /// stops it on Dispose. Each instance is its own server process with its own port and fresh
     /// in-memory state (sessions, tokens, devices). Usable directly or as an xunit IClassFixture.
     /// The test project should reference stubs/ApiServer with ReferenceOutputAssembly="false" so
-    /// the dll is built beside it; if it is missing it is built here once.
+    /// the dll is built beside it; if it is missing it is built here once. In the test csproj:
+    ///   &lt;Compile Include="../Shared/**/*.cs" /&gt;
+    ///   &lt;ProjectReference Include="../../stubs/ApiServer/ApiServer.csproj" ReferenceOutputAssembly="false" /&gt;
+    /// The server process also ends when the test process ends.
     /// </summary>
     public sealed class ApiServerHost : IDisposable
     {
@@ -34,13 +37,14 @@ namespace Tests.Shared
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
-                RedirectStandardInput = true,
                 UseShellExecute = false,
                 WorkingDirectory = Path.GetDirectoryName(dll),
             };
             psi.ArgumentList.Add(dll);
             psi.ArgumentList.Add("--urls");
             psi.ArgumentList.Add("http://127.0.0.1:0");
+            psi.ArgumentList.Add("--parentpid");
+            psi.ArgumentList.Add(Environment.ProcessId.ToString());
             psi.Environment.Remove("ASPNETCORE_URLS");
 
             var ready = new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);

@@ -54,7 +54,7 @@ namespace Rendara.ControlsNuGet.Controls
 
         #endregion
 
-        Layout<View> _itemsHost;
+        Layout<Xamarin.Forms.View> _itemsHost;
 
         public ItemsControl()
         {
@@ -83,7 +83,7 @@ namespace Rendara.ControlsNuGet.Controls
         static void OnItemsLayoutChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (ItemsControl)bindable;
-            var layout = (newValue as DataTemplate)?.CreateContent() as Layout<View>;
+            var layout = (newValue as DataTemplate)?.CreateContent() as Layout<Xamarin.Forms.View>;
 
             control.SetItemsHost(layout ?? new StackLayout());
             control.CreateItems();
@@ -94,18 +94,18 @@ namespace Rendara.ControlsNuGet.Controls
             CreateItems();
         }
 
-        void SetItemsHost(Layout<View> layout)
+        void SetItemsHost(Layout<Xamarin.Forms.View> layout)
         {
             Content = layout;
             _itemsHost = FindItemsHost(layout) ?? layout;
         }
 
-        static Layout<View> FindItemsHost(Layout<View> layout)
+        static Layout<Xamarin.Forms.View> FindItemsHost(Layout<Xamarin.Forms.View> layout)
         {
             if (LayoutExtension.GetIsItemsHost(layout))
                 return layout;
 
-            return layout.Children.OfType<Layout<View>>().Select(FindItemsHost).FirstOrDefault(host => host != null);
+            return layout.Children.OfType<Layout<Xamarin.Forms.View>>().Select(FindItemsHost).FirstOrDefault(host => host != null);
         }
 
         void CreateItems()
@@ -121,11 +121,11 @@ namespace Rendara.ControlsNuGet.Controls
             }
         }
 
-        View CreateItemView(object item)
+        Xamarin.Forms.View CreateItemView(object item)
         {
             var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : ItemTemplate;
             var content = template?.CreateContent();
-            var view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = item?.ToString() };
+            var view = content as Xamarin.Forms.View ?? (content as ViewCell)?.View ?? new Label { Text = item?.ToString() };
 
             view.BindingContext = item;
             return view;

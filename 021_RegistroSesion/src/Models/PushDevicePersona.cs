@@ -1,4 +1,3 @@
-using Rendara.XamarinSqliteBase.Interface;
 using Rendara.XamarinSqliteBase.Model;
 using SQLite;
 using SQLiteNetExtensions.Attributes;

@@ -1,5 +1,4 @@
 using System;
-using Rendara.XamarinViewModelsExtendido.SqliteLists;
 using Rendara.XamarinSqliteBase.Model;
 
 namespace RegistroSesion.Models

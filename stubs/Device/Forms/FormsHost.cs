@@ -14,6 +14,7 @@
 //   FormsHost.WaitIdle(quietMs, timeoutMs)   returns once the main thread has had nothing to do for
 //                                    quietMs in a row (work on other threads that posts back later is
 //                                    caught as long as it posts within quietMs); false on timeout.
+//                                    Call it (and AdvanceTime) from another thread than the main one.
 //   FormsHost.Now                    the virtual clock that Device.StartTimer runs on (starts at zero).
 //   FormsHost.AdvanceTime(span)      lets time pass: moves the clock forward, running on the main
 //                                    thread every timer callback that falls due, in time order (a
@@ -117,6 +118,8 @@ namespace DeviceStub
         public static bool WaitIdle(int quietMs = 100, int timeoutMs = 10000)
         {
             CheckInit();
+            if (Thread.CurrentThread == _loop.Thread)
+                throw new InvalidOperationException("WaitIdle waits for the main thread: call it from another thread");
             return _loop.WaitIdle(quietMs, timeoutMs);
         }
 

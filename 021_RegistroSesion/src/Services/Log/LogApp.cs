@@ -1,4 +1,3 @@
-using Rendara.Utils.UtilsFile.Enumerados;
 using Rendara.XamarinLog;
 using Rendara.XamarinLogBase;
 using Rendara.XamarinSqlite;

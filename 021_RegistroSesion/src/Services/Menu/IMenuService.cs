@@ -1,3 +1,4 @@
+using Rendara.ControlsNuGet.Model;
 using System.Collections.ObjectModel;
 
 namespace RegistroSesion.Services.Menu

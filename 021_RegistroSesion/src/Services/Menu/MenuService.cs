@@ -1,3 +1,4 @@
+using Rendara.ControlsNuGet.Model;
 using RegistroSesion.Enumerados;
 using RegistroSesion.Models;
 using RegistroSesion.Resources;

@@ -1,4 +1,3 @@
-using Rendara.XamarinServiciosWebExtensionBase;
 using RegistroSesion.Models;
 using System;
 using System.Collections.Generic;
@@ -7,11 +6,12 @@ using System.Threading.Tasks;
 namespace RegistroSesion.Services.WebService
 {
     /// <summary>
-    /// Servicios web de la aplicación (WebService), además de los comunes de IBaseWebService
-    /// como ComprobarConexion.
+    /// Servicios web de la aplicación (WebService).
     /// </summary>
-    public interface IWebService : IBaseWebService
+    public interface IWebService
     {
+        Task<bool> ComprobarConexion();
+
         #region Sesiones
         Task<List<UsuariosSesiones>> GetUsuariosSesiones(string producto);
         Task<List<IncidenciasSesiones>> GetIncidencias();

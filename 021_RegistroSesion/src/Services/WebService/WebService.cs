@@ -1,4 +1,3 @@
-using Rendara.StandardEntities.User;
 using Rendara.XamarinLogBase;
 using Rendara.XamarinServiciosWebExtension;
 using Rendara.XamarinServiciosWebExtensionBase;

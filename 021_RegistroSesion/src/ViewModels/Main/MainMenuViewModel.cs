@@ -1,3 +1,4 @@
+using Rendara.ControlsNuGet.Model;
 using Rendara.XamarinViewModels;
 using Rendara.XamarinViewModelsBase;
 using Rendara.XamarinSqliteBase;

@@ -5,7 +5,6 @@ namespace RegistroSesion.Views.Grafico
 	using Rendara.ControlsNuGet.Extensions;
 	using Microcharts;
 	using SkiaSharp;
-	using Xamarin.CommunityToolkit.Extensions;
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 

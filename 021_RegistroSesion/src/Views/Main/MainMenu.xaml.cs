@@ -4,7 +4,6 @@ using Rendara.XamarinViews;
 using Rendara.XamarinResources.ImageResource;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace RegistroSesion.Views.Main
 {
