@@ -3,11 +3,9 @@
 // app's files in its own data folder, sends Appearing/Disappearing when the shown page changes as a
 // renderer does, prints the shown page as text and carries out the user's commands (Ayuda).
 using Acr.UserDialogs;
-using Android.App;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -40,15 +38,15 @@ namespace DeviceStub
             // La carpeta personal de la app (base de datos, fotos, token de Firebase) es la del dispositivo.
             Directory.CreateDirectory(carpetaDatos);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Path.GetFullPath(carpetaDatos));
-            DiagnosticListener.AllListeners.Subscribe(new Peticiones());
+            System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new Peticiones());
             FormsHost.Init();
 
-            var notificaciones = (NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
+            var notificaciones = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
             notificaciones.Publicada += (id, n) => Avisar($"Notificación: {n.Titulo ?? "(sin título)"}{(n.Texto == null ? "" : " - " + n.Texto)}");
             Xamarin.Essentials.EssentialsHost.UriOpened += uri => Avisar("URL abierta: " + uri);
 
             Type lanzador = typeof(RegistroSesion.Droid.MainActivity).Assembly.GetTypes()
-                .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+                .First(t => t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
             FormsHost.Run(() => Android.App.Application.Context.StartActivity(lanzador));
             Esperar();
         }
@@ -113,9 +111,9 @@ namespace DeviceStub
         }
 
         /// <summary>Cuenta las peticiones HTTP en curso de la app (para esperar sus respuestas).</summary>
-        sealed class Peticiones : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        sealed class Peticiones : IObserver<System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object>>
         {
-            public void OnNext(DiagnosticListener listener)
+            public void OnNext(System.Diagnostics.DiagnosticListener listener)
             {
                 if (listener.Name == "HttpHandlerDiagnosticListener")
                     listener.Subscribe(this);

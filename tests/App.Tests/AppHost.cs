@@ -181,7 +181,8 @@ namespace App.Tests
             Escribir(2, password);
             FormsHost.Run(() => Buscar<Switch>(Pagina).First().IsToggled = recordar);
             Pulsar(Texto("Acceder"));
-            Esperar(() => App.MainPage is MainView && UserDialogs.Loading == null);
+            // Dentro, el menú abre la sesión abierta o una nueva en el Detail.
+            Esperar(() => App.MainPage is MainView && Pagina.GetType() != typeof(ContentPage) && UserDialogs.Loading == null);
         }
 
         public SQLiteConnection BaseDeDatos() => new SQLiteConnection(SqliteClientTemporal.Ruta);

@@ -1,11 +1,7 @@
 using System;
 using System.IO;
 using DeviceStub;
-using Rendara.XamarinLog;
-using Rendara.XamarinLogBase;
-using Rendara.XamarinPermissionService;
-using Rendara.XamarinPermissionServiceBase;
-using Rendara.XamarinSqlite;
+using RegistroSesion.Services.Locator;
 using Rendara.XamarinSqliteBase;
 using Rendara.XamarinViewModelsBase;
 using SQLite;
@@ -17,9 +13,9 @@ using Xunit;
 namespace Data.Tests
 {
     /// <summary>
-    /// Once per run: Forms on this host, a temporary database file handed out through
-    /// DependencyService as the phone's ISqliteClientService does, azurite as storage, and the
-    /// services registered in Locator.Instance.
+    /// Once per run, as the app starts: Forms on this host, a temporary database file handed out
+    /// through DependencyService as the phone's ISqliteClientService does, azurite as storage, the
+    /// app's Locator registrations and its tables.
     /// </summary>
     static class Entorno
     {
@@ -34,10 +30,8 @@ namespace Data.Tests
             DependencyService.Register<ISqliteClientService, ClienteSqlite>();
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("RENDARA_STORAGE")))
                 Environment.SetEnvironmentVariable("RENDARA_STORAGE", "UseDevelopmentStorage=true");
-            Locator.Instance.Register<ILogManager, LogPrueba>();
-            Locator.Instance.Register<ISqliteService, SqliteService>();
-            Locator.Instance.Register<IPermissionSqliteService, PermissionSqliteService>();
-            Locator.Instance.Buid();
+            new LocatorManager().ConfigLocator();
+            Locator.Instance.Resolve<ISqliteDatabaseCreatorService>().CreateDatabaseAsync().Wait();
             return true;
         }
 
@@ -45,11 +39,6 @@ namespace Data.Tests
         {
             public SQLiteAsyncConnection GetConnection() => new SQLiteAsyncConnection(RutaBD, true);
             public string GetPath() => RutaBD;
-        }
-
-        class LogPrueba : LogManager
-        {
-            public override void WriteLog(DateTime fecha, string level, string tag, string message) { }
         }
     }
 }
