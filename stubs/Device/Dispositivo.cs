@@ -27,6 +27,7 @@ namespace DeviceStub
         static List<Page> _mostradas = new List<Page>();
         static int _toastsVistos;
         static int _peticiones;
+        static bool _cerrada;
 
         #region Arranque
 
@@ -74,6 +75,8 @@ namespace DeviceStub
 
         static bool CambiarMostradas()
         {
+            if (_cerrada)
+                return false;
             var mostradas = new List<Page>();
             Page pagina = Application.Current?.MainPage;
             pagina = pagina?.Navigation.ModalStack.LastOrDefault() ?? pagina;
@@ -146,7 +149,9 @@ namespace DeviceStub
             _controles.Clear();
             var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
             var menu = Application.Current?.MainPage as MasterDetailPage;
-            if (popup != null)
+            if (_cerrada)
+                sb.AppendLine("(la app está cerrada)");
+            else if (popup != null)
                 EscribirPagina(popup, sb);
             else if (menu != null && menu.IsPresented)
                 EscribirPagina(menu.Master, sb);
@@ -156,8 +161,6 @@ namespace DeviceStub
                     Numerar(menu, "☰ " + menu.Master.Title, () => menu.IsPresented = true, sb);
                 EscribirPagina(_mostradas.Last(), sb);
             }
-            else
-                sb.AppendLine("(la app está cerrada)");
 
             foreach (var dialogo in UserDialogs.Open)
             {
@@ -208,10 +211,10 @@ namespace DeviceStub
                         sb.AppendLine("    " + texto);
                     return;
                 case Entry en:
-                    Numerar(en, "entrada: " + (en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text ?? en.Placeholder), null, sb);
+                    Numerar(en, "entrada: " + (en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text), null, sb);
                     return;
                 case SearchBar s:
-                    Numerar(s, "búsqueda: " + (s.Text ?? s.Placeholder), null, sb);
+                    Numerar(s, "búsqueda: " + (s.Text ?? $"({s.Placeholder})"), null, sb);
                     return;
                 case Editor ed:
                     Numerar(ed, "texto: " + ed.Text, null, sb);
@@ -267,7 +270,8 @@ namespace DeviceStub
 
         static void EscribirFila(ListView lista, int grupo, int indice, Cell celda, StringBuilder sb)
         {
-            Numerar(celda, "fila: " + TextoCelda(celda), () =>
+            bool seleccionada = lista.SelectedItem != null && Equals(lista.SelectedItem, celda.BindingContext);
+            Numerar(celda, "fila: " + TextoCelda(celda) + (seleccionada ? " (seleccionada)" : ""), () =>
             {
                 if (grupo < 0)
                     lista.NotifyRowTapped(indice, celda);
@@ -392,6 +396,7 @@ namespace DeviceStub
             else if (Application.Current?.MainPage?.SendBackButtonPressed() != true)
             {
                 // Nada a lo que volver: Android cierra la actividad y la app deja de verse.
+                _cerrada = true;
                 _mostradas.ForEach(p => p.SendDisappearing());
                 _mostradas.Clear();
             }

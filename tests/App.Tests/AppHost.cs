@@ -125,7 +125,11 @@ namespace App.Tests
                 if (FormsHost.Run(condicion))
                     return;
                 if (DateTime.UtcNow > fin)
-                    throw new TimeoutException($"Página {Pagina?.GetType().Name}; diálogos: {string.Join(" | ", UserDialogs.Open.Select(d => d.Message))}; avisos: {string.Join(" | ", UserDialogs.Toasts)}");
+                {
+                    using var db = BaseDeDatos();
+                    var log = db.Query<RegistroSesion.Models.Log>("select * from Log order by Id desc limit 5").Select(l => l.Tag + ": " + l.Message);
+                    throw new TimeoutException($"Página {Pagina?.GetType().Name}; diálogos: {string.Join(" | ", UserDialogs.Open.Select(d => d.Message))}; avisos: {string.Join(" | ", UserDialogs.Toasts)}; log: {string.Join(" | ", log)}");
+                }
             }
         }
 
@@ -175,7 +179,7 @@ namespace App.Tests
 
         public void Entrar(string suscripcion, string usuario, string password, bool recordar = false)
         {
-            Esperar(() => Pagina is RegistroSesion.Views.Login.LoginView);
+            EsperarLogin();
             Escribir(0, suscripcion);
             Escribir(1, usuario);
             Escribir(2, password);
@@ -184,6 +188,12 @@ namespace App.Tests
             // Dentro, el menú abre la sesión abierta o una nueva en el Detail.
             Esperar(() => App.MainPage is MainView && Pagina.GetType() != typeof(ContentPage) && UserDialogs.Loading == null);
         }
+
+        /// <summary>
+        /// El formulario de acceso se ve cuando el login automático no sigue adelante.
+        /// </summary>
+        public void EsperarLogin() =>
+            Esperar(() => Pagina is RegistroSesion.Views.Login.LoginView && !Vm<RegistroSesion.ViewModels.Login.LoginViewModel>().IsAutomatic);
 
         public SQLiteConnection BaseDeDatos() => new SQLiteConnection(SqliteClientTemporal.Ruta);
 

@@ -46,7 +46,7 @@ namespace App.Tests
             using (var app = new AppHost())
             {
                 app.Arrancar();
-                app.Esperar(() => app.Pagina is LoginView && !app.Vm<LoginViewModel>().IsAutomatic);
+                app.EsperarLogin();
                 using (var db = app.BaseDeDatos())
                     Assert.Empty(Tablas.Except(db.Query<Tabla>("select name from sqlite_master where type = 'table'").Select(t => t.name)));
             }
@@ -69,7 +69,7 @@ namespace App.Tests
         {
             using var app = new AppHost();
             app.Arrancar();
-            app.Esperar(() => app.Pagina is LoginView);
+            app.EsperarLogin();
 
             app.Pulsar(Texto("Acceder"));
             app.Aviso("IndiqueSuscripcion");
@@ -182,7 +182,7 @@ namespace App.Tests
             app.Esperar(() => { using var db = app.BaseDeDatos(); return db.Table<OpcionesUsuario>().Any(o => !o.LoginAutomatico); });
 
             app.Arrancar();
-            app.Esperar(() => app.Pagina is LoginView && !app.Vm<LoginViewModel>().IsAutomatic);
+            app.EsperarLogin();
             Assert.Equal("usuario", app.Vm<LoginViewModel>().Credenciales.Usuario);
         }
 

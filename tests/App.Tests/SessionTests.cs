@@ -29,6 +29,17 @@ namespace App.Tests
     {
         static ControlPresenciaViewModel Sesion(AppHost app) => app.Vm<ControlPresenciaViewModel>();
 
+        /// <summary>
+        /// Arranca y entra cuando el login ya ha cargado las credenciales guardadas (si no, las
+        /// escritas se pierden).
+        /// </summary>
+        static void Entrar(AppHost app, string usuario)
+        {
+            app.Arrancar();
+            app.Esperar(() => app.Pagina is RegistroSesion.Views.Login.LoginView && UserDialogs.Loading == null);
+            app.Entrar("DEMO", usuario, usuario);
+        }
+
         static void Lista(AppHost app)
         {
             FormsHost.Run(() => Buscar<ListView>(app.Principal.Master).First().SelectedItem =
@@ -38,6 +49,7 @@ namespace App.Tests
 
         static void AbrirFila(AppHost app, int id)
         {
+            app.Esperar(() => app.Pagina is ListaControlPresenciaView && app.Vm<ListaControlPresenciaViewModel>().GroupItems.SelectMany(g => g).Any(r => r.Id == id));
             FormsHost.Run(() => Buscar<ListView>(app.Pagina).First().SelectedItem =
                 app.Vm<ListaControlPresenciaViewModel>().GroupItems.SelectMany(g => g).First(r => r.Id == id));
             app.Esperar(() => app.Pagina is ControlPresenciaView && Sesion(app).Entity?.Id == id && UserDialogs.Loading == null);
@@ -66,8 +78,7 @@ namespace App.Tests
             MediaImplementation.Folder = Path.GetTempPath();
             FormsHost.RunAsync(() => AzureStorage.CrearContenedor(AzureStorage.StorageAccount.AlfaCloudDrive, "demo")).Wait();
             EssentialsHost.Location = new Location(40.25, -3.5);
-            app.Arrancar();
-            app.Entrar("DEMO", "admin", "admin");
+            Entrar(app, "admin");
 
             // Sin sesión abierta el menú abre una nueva: se inicia con ubicación e IP.
             Iniciar(app);
@@ -127,7 +138,7 @@ namespace App.Tests
 
             var cerrada = app.Api(HttpMethod.Get, "/api/v3/registrosesiones?id=" + id, GlobalValues.Token);
             Assert.Equal((2, "Nota"), ((int)cerrada["UsuarioSesionIncidencias"][0]["IdIncidenciaSesion"], (string)cerrada["Observaciones"]));
-            Assert.Equal((int)tarea.IdTarea, (int)cerrada["UsuarioSesionesTarea"][0]["IdTarea"]);
+            Assert.Equal(tarea.IdTarea, (int)cerrada["UsuarioSesionesTarea"][0]["IdTarea"]);
             var blobs = FormsHost.RunAsync(() => AzureStorage.ObtenerBlobs(AzureStorage.StorageAccount.AlfaCloudDrive, "demo", "AppRegistroSesiones/")).Result;
             Assert.Contains(blobs, b => b.Name == $"AppRegistroSesiones/{GlobalValues.NUMERODISPOSITIVOFRONTAL}/{nombre}.png");
 
@@ -144,8 +155,7 @@ namespace App.Tests
         {
             using var app = new AppHost();
             MediaImplementation.Folder = Path.GetTempPath();
-            app.Arrancar();
-            app.Entrar("DEMO", "usuario", "usuario");
+            Entrar(app, "usuario");
 
             app.Esperar(() => app.Pagina is ControlPresenciaView && UserDialogs.Loading == null);
             app.Pulsar(Texto("Borrar"));
@@ -175,9 +185,15 @@ namespace App.Tests
             app.Pulsar(Texto("PulseParada"));
             app.Dialogo(Texto("SesionCerradaCorrectamente")).Answer(0);
             AbrirFila(app, id);
+            var fin = Sesion(app).Entity.Fin.Value.Date;
             FormsHost.Run(() => Buscar<DatePicker>(app.Pagina).Last().Date = Sesion(app).Entity.Inicio.Date.AddDays(-1));
             app.Pulsar(Texto("Guardar"));
             app.Dialogo(Texto("ErrorFechaFinInferiorAInicio")).Answer(0);
+
+            FormsHost.Run(() => Buscar<DatePicker>(app.Pagina).Last().Date = fin);
+            app.Servidor.Dispose();
+            app.Pulsar(Texto("Guardar"));
+            app.Dialogo(Texto("ErrorGuardarUsuarioSesion")).Answer(0);
         }
     }
 }

@@ -22,6 +22,6 @@ namespace RegistroSesion.Helpers
         /// <summary>
         /// Public service that returns the device's public IP.
         /// </summary>
-        public static string URL_IP_SERVICE = System.Environment.GetEnvironmentVariable("REGISTROSESION_IP_SERVICE") ?? "https://api.ipify.org";
+        public static string URL_IP_SERVICE => System.Environment.GetEnvironmentVariable("REGISTROSESION_IP_SERVICE") ?? "https://api.ipify.org";
     }
 }
