@@ -88,6 +88,8 @@ namespace App.Tests
         {
             UserDialogs.Reset();
             Servidor.Dispose();
+            foreach (var fichero in Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(SqliteClientTemporal.Ruta) + "*"))
+                File.Delete(fichero);
         }
 
         #endregion
