@@ -57,8 +57,6 @@ namespace Rendara.AzureStorage
         private const string CuentaClaveRendaraReports = "<ACCOUNT_KEY_5>";
         private const string CadenaConexionRendaraReports = "DefaultEndpointsProtocol=https;AccountName=exampleaccount5;AccountKey=<ACCOUNT_KEY_5>";
 
-        private const string CuentaNombreZenbetra = "exampleaccount6";
-        private const string CuentaClaveZenbetra = "<ACCOUNT_KEY_6>";
         private const string CadenaConexionZenbetra = "DefaultEndpointsProtocol=https;AccountName=exampleaccount6;AccountKey=<ACCOUNT_KEY_6>";
 
         private static CloudBlobClient BlobClientAlfaCloudDrive { get; set; }

@@ -23,6 +23,7 @@ namespace Rendara.XamarinViewModels
         bool _permisoImprimir;
         bool _permisoExportar;
         object _mensaje;
+        bool _busy;
   
         public bool PermisoAcceso
         {
@@ -99,6 +100,20 @@ namespace Rendara.XamarinViewModels
             set
             {
                 _mensaje = value;
+                OnPropertyChanged();
+            }
+        }
+
+        /// <summary>
+        /// True mientras el view model trabaja (entre InitOcupado y FinishOcupado); las vistas lo
+        /// enlazan para mostrar el indicador de actividad.
+        /// </summary>
+        public bool Busy
+        {
+            get { return _busy; }
+            set
+            {
+                _busy = value;
                 OnPropertyChanged();
             }
         }
@@ -185,11 +200,13 @@ namespace Rendara.XamarinViewModels
 
         protected void InitOcupado(string message)
         {
+            Busy = true;
             _dialogService.ShowSplash(message);
         }
 
         protected void FinishOcupado()
         {
+            Busy = false;
             _dialogService.HideSplash();
         }
 

@@ -115,7 +115,7 @@ namespace Rendara.XamarinViewModels
             {
                 InitOcupado(CargandoMessage);
 
-                await _navigationService.NavigateToAsync<VM>(false, false);
+                await _navigationService.NavigateToAsync<VM>(true, false);
             }
             catch(Exception ex)
             {

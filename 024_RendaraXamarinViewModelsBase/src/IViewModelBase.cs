@@ -10,10 +10,6 @@ namespace Rendara.XamarinViewModelsBase
 
         Task InitAsync(object navigationData, object parameter, string mensaje);
 
-        Task InitAsync(object navigationData, string mensaje);
-
-        void OnAppearing(object navigationData);
-
         void OnAppearing();
 
         void OnDisappearing();

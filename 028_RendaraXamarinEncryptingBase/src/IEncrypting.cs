@@ -5,10 +5,5 @@ namespace Rendara.XamarinEncryptingBase
     /// </summary>
     public interface IEncrypting
     {
-        eType Type { get; }
-        string Encrypt(string value);
-        string Decrypt(string value);
-        string Encrypt(string value, string key);
-        string Decrypt(string value, string key);
     }
 }

@@ -27,11 +27,6 @@ namespace Rendara.XamarinServiciosWeb
         ///     Dirección base de los servicios (se puede sustituir en cada llamada con baseEndpoint)
         /// </summary>
         private readonly string _baseEndpoint;
-
-        /// <summary>
-        ///     Token que se envía cuando la llamada no indica uno
-        /// </summary>
-        public string Token { get; set; }
         #endregion
 
         #region - Constructor
@@ -157,10 +152,9 @@ namespace Rendara.XamarinServiciosWeb
         private async Task<HttpResponseMessage> Send(HttpMethod method, string uri, string token, object content)
         {
             var request = new HttpRequestMessage(method, uri);
-            var authToken = string.IsNullOrEmpty(token) ? Token : token;
-            if (!string.IsNullOrEmpty(authToken))
+            if (!string.IsNullOrEmpty(token))
             {
-                request.Headers.Add(AUTHTOKEN_HEADER, authToken);
+                request.Headers.Add(AUTHTOKEN_HEADER, token);
             }
             if (method != HttpMethod.Get)
             {

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Rendara.XamarinConverters
 {
     /// <summary>
-    /// DateTime a DateTimeOffset (con la zona horaria local) y al revés; otro valor pasa tal cual.
+    /// DateTime a DateTimeOffset (con la zona horaria local); otro valor pasa tal cual.
     /// </summary>
     public class DateTimeToDateTimeOffsetConverter : IValueConverter
     {
@@ -16,7 +16,7 @@ namespace Rendara.XamarinConverters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is DateTimeOffset fecha ? fecha.DateTime : value;
+            throw new NotSupportedException();
         }
     }
 }

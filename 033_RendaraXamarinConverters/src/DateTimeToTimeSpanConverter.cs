@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Rendara.XamarinConverters
 {
     /// <summary>
-    /// La hora de un DateTime como TimeSpan (para un TimePicker); de vuelta, esa hora en el día de hoy.
+    /// La hora de un DateTime como TimeSpan (para un TimePicker).
     /// </summary>
     public class DateTimeToTimeSpanConverter : IValueConverter
     {
@@ -16,7 +16,7 @@ namespace Rendara.XamarinConverters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is TimeSpan hora ? DateTime.Today.Add(hora) : value;
+            throw new NotSupportedException();
         }
     }
 }

@@ -5,8 +5,7 @@ using Xamarin.Forms;
 namespace Rendara.XamarinConverters
 {
     /// <summary>
-    /// Un decimal como texto en la cultura de la vista, y el texto escrito de vuelta a decimal (0 si
-    /// no es un número).
+    /// Un decimal como texto en la cultura de la vista.
     /// </summary>
     public class DecimalConverter : IValueConverter
     {
@@ -17,7 +16,7 @@ namespace Rendara.XamarinConverters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return decimal.TryParse(value as string, NumberStyles.Number, culture, out decimal numero) ? numero : 0m;
+            throw new NotSupportedException();
         }
     }
 }

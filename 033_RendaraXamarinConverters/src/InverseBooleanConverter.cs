@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Rendara.XamarinConverters
 {
     /// <summary>
-    /// El booleano contrario, en los dos sentidos.
+    /// El booleano contrario.
     /// </summary>
     public class InverseBooleanConverter : IValueConverter
     {
@@ -16,7 +16,7 @@ namespace Rendara.XamarinConverters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return !(value is bool valor && valor);
+            throw new NotSupportedException();
         }
     }
 }

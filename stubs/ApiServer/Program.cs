@@ -194,7 +194,7 @@ app.MapGet("/api/v3/registrosesiones/GetSesionesGrafico", (HttpContext ctx, long
 }));
 
 // ---------- V3: permisos ----------
-app.MapGet("/api/v3/permisosdialogo/getpermisosdialogo", (HttpContext ctx, int idGrupo, string? nombreDialogo) => ConUsuario(ctx, u =>
+app.MapGet("/api/v3/permisosdialogo/getpermisosdialogo", (HttpContext ctx, int idGrupo) => ConUsuario(ctx, u =>
 {
     var g = datos["Grupos"]!.AsArray().FirstOrDefault(x => Int(x!, "Id") == idGrupo && Int(x!, "IdSuscripcion") == Int(u, "IdSuscripcion"));
     return g == null ? NoEncontrado("Grupo", idGrupo) : Results.Json(g.DeepClone());

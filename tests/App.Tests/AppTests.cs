@@ -141,8 +141,12 @@ namespace App.Tests
         {
             using var app = new AppHost();
             var ahora = DateTime.UtcNow;
-            var sesion = new JObject { ["Inicio"] = ahora.AddMinutes(-50).ToString("s"), ["Fin"] = ahora.AddMinutes(-5).ToString("s"), ["Aplicacion"] = "APP" };
-            app.Api(HttpMethod.Post, "/api/v3/registrosesiones/saveycerrarsesiones", app.Token("DEMO", "usuario", "usuario"), sesion);
+            // La semana va de lunes a domingo y empieza a medianoche: el domingo anterior no entra y el lunes temprano sí.
+            var lunesPasado = ahora.Date.AddDays(-7 - ((int)ahora.DayOfWeek + 6) % 7);
+            var token = app.Token("DEMO", "usuario", "usuario");
+            foreach (var (inicio, minutos) in new[] { (ahora.AddMinutes(-50), 45), (lunesPasado.AddHours(-14), 45), (lunesPasado.AddMinutes(10), 30) })
+                app.Api(HttpMethod.Post, "/api/v3/registrosesiones/saveycerrarsesiones", token,
+                    new JObject { ["Inicio"] = inicio.ToString("s"), ["Fin"] = inicio.AddMinutes(minutos).ToString("s"), ["Aplicacion"] = "APP" });
             app.Arrancar();
             app.Entrar("DEMO", "usuario", "usuario");
 
@@ -155,8 +159,8 @@ namespace App.Tests
             Assert.IsType<BarChart>(barras);
             Assert.Equal(1f, barras.Entries.ElementAt(dia).Value);
 
-            FormsHost.Run(() => AppHost.Buscar<DatePicker>(app.Pagina).First().Date = vm.Date.AddDays(-7));
-            app.Esperar(() => vm.TotalesSesiones.All(t => t == "0:00"));
+            FormsHost.Run(() => vm.Date = lunesPasado.AddHours(12));
+            app.Esperar(() => vm.TotalesSesiones.SequenceEqual(Enumerable.Range(0, 7).Select(i => i == 0 ? "0:30" : "0:00")));
         }
 
         [Fact]

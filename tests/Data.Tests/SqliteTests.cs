@@ -58,6 +58,7 @@ namespace Data.Tests
             var leida = Assert.Single(await _sqlite.GetItemsAsync<Credenciales>(c => c.Usuario == "ana"));
             Assert.Equal((ana.Id, "t1"), (leida.Id, leida.Token));
             Assert.Equal(2, await _sqlite.CountAllAsync<Credenciales>());
+            Assert.Equal(2, Assert.Single(await _sqlite.QueryAsync<SqliteIntQueryItem>("select count(*) as Result from Credenciales")).Result);
         }
 
         [Fact]

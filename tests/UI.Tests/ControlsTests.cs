@@ -21,7 +21,11 @@ namespace UI.Tests
             UiHost.Run(async () =>
             {
                 var list = new ListVM();
+                var busy = new List<bool>();
+                list.PropertyChanged += (s, e) => { if (e.PropertyName == "Busy") busy.Add(list.Busy); };
                 await list.InitAsync(null);
+                // Busy is on while the items load (the views bind their activity indicator to it).
+                Assert.Equal(new[] { true, false }, busy.Distinct());
                 list.SearchText = "an";
                 Assert.Equal(new[] { "Ana", "Juan", "Mariana" }, list.Items.Select(i => i.DisplayValue));
                 list.SearchText = "mar";
@@ -82,14 +86,6 @@ namespace UI.Tests
         public void ConvertersApplyTheirRule(IValueConverter converter, object value, object expected)
         {
             Assert.Equal(expected, converter.Convert(value, typeof(object), null, CultureInfo.InvariantCulture));
-        }
-
-        [Theory]
-        [InlineData("1,25", 1.25)]
-        [InlineData("x", 0)]
-        public void DecimalConverterReadsTypedText(string text, decimal expected)
-        {
-            Assert.Equal(expected, new DecimalConverter().ConvertBack(text, typeof(decimal), null, new CultureInfo("es-ES")));
         }
 
         class Translate : BaseTranslateExtension

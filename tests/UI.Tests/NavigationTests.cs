@@ -69,6 +69,21 @@ namespace UI.Tests
             });
         }
 
+        [Fact]
+        public void ListAddOpensANewItemAndSavingGoesBackToTheList()
+        {
+            UiHost.Run(async () =>
+            {
+                await UiHost.Nav.NavigateToAsync<MasterVM>();
+                await UiHost.Nav.NavigateToAsync<ListVM>();
+                ((ListVM)Detail.CurrentPage.BindingContext).AddItemCommand.Execute(null);
+            });
+            Assert.Equal(2, Detail.Navigation.NavigationStack.Count);
+            DeviceStub.FormsHost.Run(() => ((ItemVM)Detail.CurrentPage.BindingContext).SaveCommand.Execute(null));
+            DeviceStub.FormsHost.WaitIdle(20);
+            Assert.IsType<ListaView>(Detail.CurrentPage);
+        }
+
         [Theory]
         [InlineData(true, "SAVED_ITEM")]
         [InlineData(false, "REMOVED_ITEM")]

@@ -52,6 +52,7 @@ namespace UI.Tests
             Locator.Instance.Register<MasterVM>();
             Locator.Instance.Register<LoginVM>();
             Locator.Instance.Register<PopupVM>();
+            Locator.Instance.Register<ListVM>();
             Locator.Instance.Buid();
 
             Nav.AddPageViewModelMapping(typeof(PlainVM), typeof(PlainView));
@@ -59,6 +60,7 @@ namespace UI.Tests
             Nav.AddPageViewModelMapping(typeof(MasterVM), typeof(MasterView));
             Nav.AddPageViewModelMapping(typeof(LoginVM), typeof(LoginView));
             Nav.AddPageViewModelMapping(typeof(PopupVM), typeof(PopupView));
+            Nav.AddPageViewModelMapping(typeof(ListVM), typeof(ListaView));
             Rendara.XamarinNavigationService.ConfigValues.StartPageViewModelType = typeof(LoginVM);
             Rendara.XamarinNavigationService.ConfigValues.SimplePageViewTypes = new List<Type> { typeof(LoginView) };
         }
@@ -116,6 +118,7 @@ namespace UI.Tests
     public class ItemView : ContentPage { }
     public class LoginView : ContentPage { }
     public class PopupView : PopupPage { }
+    public class ListaView : ContentPage { }
 
     public class MasterView : MasterDetailViewBase
     {

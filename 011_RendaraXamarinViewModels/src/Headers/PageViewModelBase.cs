@@ -5,8 +5,5 @@ namespace Rendara.XamarinViewModels.Headers
     /// </summary>
     public abstract class PageViewModelBase : ViewModelBase
     {
-        public PageViewModelBase() : base()
-        {
-        }
     }
 }

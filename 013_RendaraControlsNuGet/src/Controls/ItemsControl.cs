@@ -112,7 +112,7 @@ namespace Rendara.ControlsNuGet.Controls
         {
             _itemsHost.Children.Clear();
 
-            if (ItemsSource == null)
+            if (ItemsSource == null || ItemTemplate == null)
                 return;
 
             foreach (var item in ItemsSource.Cast<object>().Take(MaxItems))
@@ -123,10 +123,7 @@ namespace Rendara.ControlsNuGet.Controls
 
         Xamarin.Forms.View CreateItemView(object item)
         {
-            var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : ItemTemplate;
-            var content = template?.CreateContent();
-            var view = content as Xamarin.Forms.View ?? (content as ViewCell)?.View ?? new Label { Text = item?.ToString() };
-
+            var view = (Xamarin.Forms.View)ItemTemplate.CreateContent();
             view.BindingContext = item;
             return view;
         }

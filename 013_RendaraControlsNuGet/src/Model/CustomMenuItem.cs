@@ -13,8 +13,6 @@ namespace Rendara.ControlsNuGet.Model
             Name = name;
             PageType = pageType;
             Icon = icon;
-            IsSelected = isSelected;
-            IsHeader = isHeader;
         }
 
         public string Name { get; set; }
@@ -22,10 +20,6 @@ namespace Rendara.ControlsNuGet.Model
         public Type PageType { get; set; }
 
         public ImageSource Icon { get; set; }
-
-        public bool IsSelected { get; set; }
-
-        public bool IsHeader { get; set; }
 
         public CustomMenuItem Clone()
         {

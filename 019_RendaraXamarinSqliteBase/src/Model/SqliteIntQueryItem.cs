@@ -3,7 +3,7 @@ namespace Rendara.XamarinSqliteBase.Model
     /// <summary>
     /// Holds a single integer column, which the query must name Result.
     /// </summary>
-    public class SqliteIntQueryItem
+    public class SqliteIntQueryItem : SqliteQueryItem
     {
         public int Result { get; set; }
     }

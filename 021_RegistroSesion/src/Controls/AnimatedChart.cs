@@ -102,8 +102,7 @@ namespace RegistroSesion.Controls
             chart.PointSize = PointSize;
             chart.LabelTextSize = LabelTextSize;
             chart.ShowYAxisLines = ShowAxes;
-            chart.BackgroundColor = ChartBackgroundColor.IsDefault ? SKColors.Transparent
-                : new SKColor((byte)(ChartBackgroundColor.R * 255), (byte)(ChartBackgroundColor.G * 255), (byte)(ChartBackgroundColor.B * 255), (byte)(ChartBackgroundColor.A * 255));
+            chart.BackgroundColor = new SKColor((byte)(ChartBackgroundColor.R * 255), (byte)(ChartBackgroundColor.G * 255), (byte)(ChartBackgroundColor.B * 255), (byte)(ChartBackgroundColor.A * 255));
             chart.AnimationProgress = animar && Speed > 0 && Speed < 1 ? 0 : 1;
             Chart = chart;
 

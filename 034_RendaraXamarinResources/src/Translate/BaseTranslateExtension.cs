@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Resources;
@@ -13,50 +12,22 @@ namespace Rendara.XamarinResources.Translate
     /// del ensamblado GetAssembly() en la cultura GetCultureInfo(). Si la clave no está, da la clave.
     /// </summary>
     [ContentProperty(nameof(Text))]
-    public class BaseTranslateExtension : IMarkupExtension
+    public abstract class BaseTranslateExtension : IMarkupExtension
     {
-        static readonly Dictionary<string, ResourceManager> _resourceManagers = new Dictionary<string, ResourceManager>();
-
         public string Text { get; set; }
 
-        public virtual string GetResourceId()
-        {
-            return null;
-        }
+        public abstract string GetResourceId();
 
-        public virtual CultureInfo GetCultureInfo()
-        {
-            return CultureInfo.CurrentUICulture;
-        }
+        public abstract CultureInfo GetCultureInfo();
 
-        public virtual Assembly GetAssembly()
-        {
-            return GetType().GetTypeInfo().Assembly;
-        }
+        public abstract Assembly GetAssembly();
 
         public object ProvideValue(IServiceProvider serviceProvider)
         {
             if (Text == null)
                 return string.Empty;
 
-            return GetResourceManager().GetString(Text, GetCultureInfo()) ?? Text;
-        }
-
-        ResourceManager GetResourceManager()
-        {
-            Assembly assembly = GetAssembly();
-            string key = GetResourceId() + "," + assembly.FullName;
-
-            lock (_resourceManagers)
-            {
-                if (!_resourceManagers.TryGetValue(key, out ResourceManager manager))
-                {
-                    manager = new ResourceManager(GetResourceId(), assembly);
-                    _resourceManagers[key] = manager;
-                }
-
-                return manager;
-            }
+            return new ResourceManager(GetResourceId(), GetAssembly()).GetString(Text, GetCultureInfo()) ?? Text;
         }
     }
 }

@@ -3,14 +3,12 @@
 // host (the device, the tests) sees what is shown and answers it through this API:
 //
 //   UserDialogs.Open      dialogs waiting for an answer (alert, confirm, action sheet), oldest first.
-//   Dialog                Kind ("alert" | "confirm" | "actionsheet"), Title, Message, Buttons (texts in
-//                         order: alert [ok]; confirm [ok, cancel]; action sheet [options..., cancel
-//                         if any, destructive if any]); Answer(string text) or Answer(int index)
-//                         closes it and gives the app that button (confirm: true for ok, false for
-//                         cancel; action sheet: the button's text).
+//   Dialog                Title, Message, Buttons (texts in order: alert [ok]; confirm [ok, cancel];
+//                         action sheet [options..., cancel if any]); Answer(string text) or
+//                         Answer(int index) closes it and gives the app that button (confirm: true
+//                         for ok, false for cancel; action sheet: the button's text).
 //   UserDialogs.Loading   the loading message shown now ("" for no text), or null when hidden.
 //   UserDialogs.Toasts    every toast shown so far (its message), oldest first.
-//   UserDialogs.Changed   raised after anything above changes (on the thread that changed it).
 //   UserDialogs.Reset()   forgets everything shown (open dialogs get their cancel answer).
 using System;
 using System.Collections.Generic;
@@ -20,29 +18,6 @@ using System.Threading.Tasks;
 
 namespace Acr.UserDialogs
 {
-    public interface IUserDialogs
-    {
-        Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null);
-
-        Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null);
-
-        Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons);
-
-        void ShowLoading(string title = null, MaskType? maskType = null);
-
-        void HideLoading();
-
-        IDisposable Toast(ToastConfig cfg);
-    }
-
-    public enum MaskType
-    {
-        Black,
-        Clear,
-        Gradient,
-        None
-    }
-
     public class ToastConfig
     {
         public string Message { get; set; }
@@ -65,16 +40,14 @@ namespace Acr.UserDialogs
     {
         readonly TaskCompletionSource<string> _answer = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
 
-        internal Dialog(string kind, string title, string message, IEnumerable<string> buttons, string cancelButton)
+        internal Dialog(string title, string message, IEnumerable<string> buttons, string cancelButton)
         {
-            Kind = kind;
             Title = title;
             Message = message;
             Buttons = buttons.ToList().AsReadOnly();
             CancelButton = cancelButton;
         }
 
-        public string Kind { get; }
         public string Title { get; }
         public string Message { get; }
         public IReadOnlyList<string> Buttons { get; }
@@ -99,14 +72,14 @@ namespace Acr.UserDialogs
         }
     }
 
-    public class UserDialogs : IUserDialogs
+    public class UserDialogs
     {
         static readonly object _lock = new object();
         static readonly List<Dialog> _open = new List<Dialog>();
         static readonly List<string> _toasts = new List<string>();
         static string _loading;
 
-        public static IUserDialogs Instance { get; set; } = new UserDialogs();
+        public static UserDialogs Instance { get; } = new UserDialogs();
 
         #region API del anfitrión
 
@@ -125,8 +98,6 @@ namespace Acr.UserDialogs
             get { lock (_lock) return _loading; }
         }
 
-        public static event EventHandler Changed;
-
         public static void Reset()
         {
             List<Dialog> open;
@@ -138,91 +109,64 @@ namespace Acr.UserDialogs
             }
             foreach (var dialog in open)
                 dialog.Answer(dialog.CancelButton);
-            RaiseChanged();
         }
 
         internal static bool Close(Dialog dialog)
         {
-            bool removed;
             lock (_lock)
-                removed = _open.Remove(dialog);
-            if (removed)
-                RaiseChanged();
-            return removed;
+                return _open.Remove(dialog);
         }
 
-        static void RaiseChanged() => Changed?.Invoke(null, EventArgs.Empty);
-
-        static Task<string> Show(Dialog dialog, CancellationToken? cancelToken)
+        static Task<string> Show(Dialog dialog)
         {
             lock (_lock)
                 _open.Add(dialog);
-            cancelToken?.Register(() =>
-            {
-                if (Open.Contains(dialog))
-                    dialog.Answer(dialog.CancelButton);
-            });
-            RaiseChanged();
             return dialog.Result;
         }
 
         #endregion
 
-        #region IUserDialogs
-
-        public virtual async Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null)
+        public async Task AlertAsync(string message, string title = null, string okText = null)
         {
             okText = string.IsNullOrEmpty(okText) ? "Ok" : okText;
-            await Show(new Dialog("alert", title, message, new[] { okText }, okText), cancelToken);
+            await Show(new Dialog(title, message, new[] { okText }, okText));
         }
 
-        public virtual async Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null)
+        public async Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null)
         {
             okText = string.IsNullOrEmpty(okText) ? "Ok" : okText;
             cancelText = string.IsNullOrEmpty(cancelText) ? "Cancel" : cancelText;
-            var answer = await Show(new Dialog("confirm", title, message, new[] { okText, cancelText }, cancelText), cancelToken);
+            var answer = await Show(new Dialog(title, message, new[] { okText, cancelText }, cancelText));
             return answer == okText;
         }
 
-        public virtual Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
+        /// <summary>
+        /// The app passes no destructive button and no cancellation.
+        /// </summary>
+        public Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
         {
             var all = new List<string>(buttons ?? new string[0]);
             if (cancel != null)
                 all.Add(cancel);
-            if (destructive != null)
-                all.Add(destructive);
-            return Show(new Dialog("actionsheet", title, null, all, cancel), cancelToken);
+            return Show(new Dialog(title, null, all, cancel));
         }
 
-        public virtual void ShowLoading(string title = null, MaskType? maskType = null)
+        public void ShowLoading(string title = null)
         {
             lock (_lock)
                 _loading = title ?? string.Empty;
-            RaiseChanged();
         }
 
-        public virtual void HideLoading()
+        public void HideLoading()
         {
             lock (_lock)
                 _loading = null;
-            RaiseChanged();
         }
 
-        public virtual IDisposable Toast(ToastConfig cfg)
+        public void Toast(ToastConfig cfg)
         {
             lock (_lock)
                 _toasts.Add(cfg.Message);
-            RaiseChanged();
-            return new Disposer();
-        }
-
-        #endregion
-
-        sealed class Disposer : IDisposable
-        {
-            public void Dispose()
-            {
-            }
         }
     }
 }

@@ -2,7 +2,6 @@
 // served here): what the app head's generated Resource class, the splash and the notification
 // service use.
 using System;
-using System.IO;
 
 namespace Android.Runtime
 {

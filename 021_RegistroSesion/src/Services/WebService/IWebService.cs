@@ -31,7 +31,6 @@ namespace RegistroSesion.Services.WebService
 
         #region Seguridad
         Task<bool> ValidateCredenciales(Credenciales credenciales);
-        Task<Rendara.StandardLoginServiceBase.TokenUsuario> GetTokenUsuario(string token);
         Task<int> GetEntornoSuscripcion(string nombreSuscripcion);
         Task<PermisosUsuarioEntity> GetPermisos(string suscripcion, string usuario, string password, string token);
         Task<Grupo> GetPermisosDialogo(int idGrupo, string nombreDialogo);

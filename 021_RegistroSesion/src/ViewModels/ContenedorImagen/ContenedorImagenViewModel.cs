@@ -47,23 +47,11 @@ namespace RegistroSesion.ViewModels.ContenedorImagen
         public override async Task InitAsync(object navigationData)
         {
             await base.InitAsync(navigationData);
-            CargarImagen(navigationData as string);
-        }
-
-        public override async Task InitAsync(object navigationData, object parameter, string mensaje)
-        {
-            await base.InitAsync(navigationData, parameter, mensaje);
-            CargarImagen(navigationData as string);
+            Image = ImageSource.FromFile(navigationData as string);
         }
         #endregion
 
         #region Métodos privados
-        private void CargarImagen(string ruta)
-        {
-            if (!string.IsNullOrEmpty(ruta))
-                Image = ImageSource.FromFile(ruta);
-        }
-
         private async Task TakePhotoExecute()
         {
             try
@@ -73,7 +61,6 @@ namespace RegistroSesion.ViewModels.ContenedorImagen
                 if (imagen == null)
                     return;
 
-                CargarImagen(imagen.Path);
                 MessagingCenter.Send(this, MessageNames.TAKE_IMAGE, imagen);
                 await _navigationService.NavigateBackAsync();
             }
@@ -87,7 +74,6 @@ namespace RegistroSesion.ViewModels.ContenedorImagen
         {
             try
             {
-                Image = null;
                 MessagingCenter.Send(this, MessageNames.IMAGE_DELETED);
                 await _navigationService.NavigateBackAsync();
             }

@@ -45,7 +45,6 @@ namespace RegistroSesion.ViewModels.ControlPresencia
         readonly List<string> _fotosPendientes = new List<string>();
 
         protected override string NombreDialogoPermisos => GlobalValues.QUATERA_ENUM_NAME;
-        protected override int? IdGrupoPermisoQuatera => null;
         protected override string LoadMessage => AppResource.Cargando;
 
         public bool EsNueva => Entity == null || Entity.Id == 0;
@@ -163,32 +162,14 @@ namespace RegistroSesion.ViewModels.ControlPresencia
         public override async Task ProcessData()
         {
             await base.ProcessData();
-
-            try
-            {
-                GlobalValues.Tareas = await WebService.GetTareas();
-                OnPropertyChanged(nameof(Tareas));
-            }
-            catch (Exception ex)
-            {
-                GlobalValues.LOG.WriteLogErr(typeof(ControlPresenciaViewModel).ToString(), nameof(ProcessData), ex);
-            }
+            GlobalValues.Tareas = await WebService.GetTareas();
+            OnPropertyChanged(nameof(Tareas));
         }
 
         public override async Task LoadEntity(int id)
         {
             await base.LoadEntity(id);
-
-            try
-            {
-                Entity = await WebService.GetUsuariosSesionesById(id);
-            }
-            catch (Exception ex)
-            {
-                GlobalValues.LOG.WriteLogErr(typeof(ControlPresenciaViewModel).ToString(), nameof(LoadEntity), ex);
-                Entity = null;
-            }
-
+            Entity = await WebService.GetUsuariosSesionesById(id);
             if (Entity == null)
                 await SetDefaultValues();
         }
@@ -200,9 +181,7 @@ namespace RegistroSesion.ViewModels.ControlPresencia
                 IdPersona = GlobalValues.Tokenusuario?.Erp?.PersonaAsociada ?? 0,
                 GuidUsuarioSesion = Guid.NewGuid().ToString(),
                 Aplicacion = GlobalValues.NOMBREAPLICACION,
-                Version = RestUtils.VERSION_APP,
-                UsuarioSesionesTarea = new List<UsuariosSesionesTarea>(),
-                UsuarioSesionIncidencias = new List<UsuariosSesionesIncidencia>()
+                Version = RestUtils.VERSION_APP
             };
         }
 
@@ -287,7 +266,7 @@ namespace RegistroSesion.ViewModels.ControlPresencia
             if (TareaSeleccionada == null)
                 return;
 
-            var tareas = new List<UsuariosSesionesTarea>(Entity.UsuarioSesionesTarea ?? new List<UsuariosSesionesTarea>());
+            var tareas = new List<UsuariosSesionesTarea>(Entity.UsuarioSesionesTarea);
             tareas.Add(new UsuariosSesionesTarea
             {
                 IdUsuarioSesion = Entity.Id,
@@ -362,7 +341,7 @@ namespace RegistroSesion.ViewModels.ControlPresencia
         {
             var storeFileService = new StoreFileService();
 
-            foreach (var tarea in tareas ?? new List<UsuariosSesionesTarea>())
+            foreach (var tarea in tareas)
             {
                 if (string.IsNullOrEmpty(tarea.RutaImagen) || !_fotosPendientes.Contains(tarea.RutaImagen))
                     continue;
@@ -438,11 +417,6 @@ namespace RegistroSesion.ViewModels.ControlPresencia
                     Entity = guardada;
                 }
             }
-            catch (Exception ex)
-            {
-                GlobalValues.LOG.WriteLogErr(typeof(ControlPresenciaViewModel).ToString(), nameof(SaveEntity), ex);
-                guardada = null;
-            }
             finally
             {
                 FinishOcupado();
@@ -491,10 +465,6 @@ namespace RegistroSesion.ViewModels.ControlPresencia
                 InitOcupado(AppResource.Eliminando);
                 borrada = await WebService.DeleteUsuarioSesion(Entity.Id);
             }
-            catch (Exception ex)
-            {
-                GlobalValues.LOG.WriteLogErr(typeof(ControlPresenciaViewModel).ToString(), nameof(RemoveEntity), ex);
-            }
             finally
             {
                 FinishOcupado();
@@ -512,9 +482,6 @@ namespace RegistroSesion.ViewModels.ControlPresencia
         /// </summary>
         private void CompletarSesion(UsuariosSesiones sesion)
         {
-            if (sesion == null)
-                return;
-
             sesion.UsuarioSesionesTarea = sesion.UsuarioSesionesTarea ?? new List<UsuariosSesionesTarea>();
             sesion.UsuarioSesionIncidencias = sesion.UsuarioSesionIncidencias ?? new List<UsuariosSesionesIncidencia>();
             foreach (var tarea in sesion.UsuarioSesionesTarea.Where(t => t.Tarea == null))

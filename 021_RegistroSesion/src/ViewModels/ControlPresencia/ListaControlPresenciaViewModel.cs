@@ -110,28 +110,18 @@ namespace RegistroSesion.ViewModels.ControlPresencia
 
         protected override async Task LoadItems()
         {
-            try
-            {
-                _sesiones = await _webService.GetUsuariosSesiones(GlobalValues.CODIGOAPLICACION) ?? new List<UsuariosSesiones>();
+            _sesiones = await _webService.GetUsuariosSesiones(GlobalValues.CODIGOAPLICACION) ?? new List<UsuariosSesiones>();
 
-                Items = new ObservableCollection<UsuariosSesionesViewEntity>(_sesiones
-                    .OrderByDescending(o => o.Inicio)
-                    .Select(o => new UsuariosSesionesViewEntity
-                    {
-                        Id = o.Id,
-                        Inicio = o.Inicio.ToString(),
-                        // Una sesión abierta muestra el fin vacío, que el conversor de color marca.
-                        Fin = o.Fin?.ToString() ?? string.Empty,
-                        Duracion = o.Fin.HasValue ? (long)(o.Fin.Value - o.Inicio).TotalMinutes : (long?)null,
-                        Tarea = string.Join(", ", (o.UsuarioSesionesTarea ?? new List<UsuariosSesionesTarea>()).Select(t => t.Tarea?.Descripcion)),
-                        Aplicacion = o.Aplicacion
-                    }));
-            }
-            catch (Exception ex)
-            {
-                GlobalValues.LOG.WriteLogErr(typeof(ListaControlPresenciaViewModel).ToString(), nameof(LoadItems), ex);
-                Items = new ObservableCollection<UsuariosSesionesViewEntity>();
-            }
+            Items = new ObservableCollection<UsuariosSesionesViewEntity>(_sesiones
+                .OrderByDescending(o => o.Inicio)
+                .Select(o => new UsuariosSesionesViewEntity
+                {
+                    Id = o.Id,
+                    Inicio = o.Inicio.ToString(),
+                    // Una sesión abierta muestra el fin vacío, que el conversor de color marca.
+                    Fin = o.Fin?.ToString() ?? string.Empty,
+                    Duracion = o.Fin.HasValue ? (long)(o.Fin.Value - o.Inicio).TotalMinutes : (long?)null
+                }));
         }
 
         protected override List<UsuariosSesionesViewEntity> SearchItems(List<UsuariosSesionesViewEntity> itemsToSearch)
@@ -148,9 +138,8 @@ namespace RegistroSesion.ViewModels.ControlPresencia
         /// </summary>
         private ObservableCollection<GroupViewEntity<UsuariosSesionesViewEntity>> Agrupar(IEnumerable<UsuariosSesionesViewEntity> items)
         {
-            var grupos = (items ?? Enumerable.Empty<UsuariosSesionesViewEntity>())
+            var grupos = items
                 .GroupBy(o => _sesiones.First(s => s.Id == o.Id).Inicio.Date)
-                .OrderByDescending(g => g.Key)
                 .Select(g =>
                 {
                     var total = TimeSpan.FromMinutes(g.Sum(o => o.Duracion ?? 0));
