@@ -14,7 +14,10 @@ trap 'kill "${PIDS[@]}" 2>/dev/null || true' EXIT
 listening() { (echo > "/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 
 if ! listening 10000; then
-  [ -x .build/tools/node_modules/.bin/azurite-blob ] || npm install --no-save --no-audit --no-fund --prefix .build/tools azurite >/dev/null
+  if [ ! -x .build/tools/node_modules/.bin/azurite-blob ]; then
+    mkdir -p .build/tools && echo '{"private":true}' > .build/tools/package.json
+    npm install --no-audit --no-fund --prefix .build/tools azurite >/dev/null
+  fi
   mkdir -p .build/azurite
   .build/tools/node_modules/.bin/azurite-blob --blobHost 127.0.0.1 --blobPort 10000 \
     --skipApiVersionCheck --disableTelemetry --location .build/azurite --silent >/dev/null &

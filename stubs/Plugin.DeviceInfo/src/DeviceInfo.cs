@@ -38,10 +38,8 @@ namespace Plugin.DeviceInfo.Abstractions
 {
     public enum Platform
     {
-        Unknown,
         Android,
         iOS,
-        WindowsPhone,
         Windows
     }
 

@@ -1,8 +1,6 @@
 // Stand-in for Xam.Plugin.Media (not served here): the device's camera. TakePhotoAsync saves the
-// photo to a file in the app's data folder and hands it back with its stream.
-// Hooks for the device program: MediaImplementation.Camera supplies the photo's bytes (null =
-// the user cancels; by default a small grey PNG), MediaImplementation.Folder is where photos go,
-// and MediaImplementation.PhotoTaken tells of each photo saved.
+// photo (a small grey PNG, what this host's camera sees) to a file in the app's data folder
+// (MediaImplementation.Folder) and hands it back with its stream.
 using Plugin.Media.Abstractions;
 using System;
 using System.IO;
@@ -36,15 +34,7 @@ namespace Plugin.Media
         /// </summary>
         public static string Folder { get; set; } = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
-        /// <summary>
-        /// Takes the photo: its bytes for the options asked, or null when the user cancels.
-        /// Set to null, the device has no camera.
-        /// </summary>
-        public static Func<StoreCameraMediaOptions, byte[]> Camera { get; set; } = options => DefaultPhoto;
-
-        public static event Action<MediaFile> PhotoTaken;
-
-        public bool IsCameraAvailable => Camera != null;
+        public bool IsCameraAvailable => true;
 
         public bool IsTakePhotoSupported => true;
 
@@ -55,24 +45,13 @@ namespace Plugin.Media
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
-            if (!IsCameraAvailable)
-                throw new NotSupportedException("No camera available");
-
             return Task.Run(() =>
             {
-                byte[] photo = Camera(options);
-                if (photo == null)
-                    return null;
-
-                string folder = Path.Combine(Folder, options.Directory ?? string.Empty);
+                string folder = Path.Combine(Folder, options.Directory);
                 Directory.CreateDirectory(folder);
-                string name = string.IsNullOrEmpty(options.Name) ? $"IMG_{DateTime.Now:yyyyMMdd_HHmmss}.jpg" : options.Name;
-                string path = Path.Combine(folder, name);
-                File.WriteAllBytes(path, photo);
-
-                var file = new MediaFile(path);
-                PhotoTaken?.Invoke(file);
-                return file;
+                string path = Path.Combine(folder, options.Name);
+                File.WriteAllBytes(path, DefaultPhoto);
+                return new MediaFile(path);
             });
         }
     }
@@ -93,18 +72,12 @@ namespace Plugin.Media.Abstractions
 
     public enum PhotoSize
     {
-        Small,
-        Medium,
-        Large,
-        Full,
-        Custom,
-        MaxWidthHeight
+        Custom
     }
 
     public enum CameraDevice
     {
-        Rear,
-        Front
+        Rear
     }
 
     public class StoreCameraMediaOptions
@@ -115,11 +88,11 @@ namespace Plugin.Media.Abstractions
 
         public bool SaveToAlbum { get; set; }
 
-        public int CompressionQuality { get; set; } = 100;
+        public int CompressionQuality { get; set; }
 
-        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
+        public PhotoSize PhotoSize { get; set; }
 
-        public int CustomPhotoSize { get; set; } = 100;
+        public int CustomPhotoSize { get; set; }
 
         public CameraDevice DefaultCamera { get; set; }
     }
@@ -136,17 +109,12 @@ namespace Plugin.Media.Abstractions
 
         public string Path { get; }
 
-        public Stream GetStream()
-        {
-            return File.OpenRead(Path);
-        }
-
         /// <summary>
         /// The photo as stored, already upright (this camera takes none turned).
         /// </summary>
         public Stream GetStreamWithImageRotatedForExternalStorage()
         {
-            return GetStream();
+            return File.OpenRead(Path);
         }
     }
 }

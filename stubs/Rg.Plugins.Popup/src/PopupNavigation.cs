@@ -7,35 +7,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 
-namespace Rg.Plugins.Popup.Contracts
-{
-    public interface IPopupNavigation
-    {
-        IReadOnlyList<PopupPage> PopupStack { get; }
-
-        Task PushAsync(PopupPage page, bool animate = true);
-
-        Task PopAsync(bool animate = true);
-    }
-}
-
 namespace Rg.Plugins.Popup.Services
 {
-    public static class PopupNavigation
-    {
-        static readonly Lazy<IPopupNavigation> _instance = new Lazy<IPopupNavigation>(() => new PopupNavigationImpl());
-
-        public static IPopupNavigation Instance => _instance.Value;
-    }
-
-    internal sealed class PopupNavigationImpl : IPopupNavigation
+    public sealed class PopupNavigation
     {
         readonly object _lock = new object();
         readonly List<PopupPage> _stack = new List<PopupPage>();
+
+        public static PopupNavigation Instance { get; } = new PopupNavigation();
 
         public IReadOnlyList<PopupPage> PopupStack
         {
@@ -44,14 +26,8 @@ namespace Rg.Plugins.Popup.Services
 
         public Task PushAsync(PopupPage page, bool animate = true)
         {
-            if (page == null)
-                throw new ArgumentNullException(nameof(page));
             lock (_lock)
-            {
-                if (_stack.Contains(page))
-                    throw new InvalidOperationException("This popup is already shown");
                 _stack.Add(page);
-            }
             page.Parent = Application.Current?.MainPage;
             page.SendAppearing();
             return Task.CompletedTask;

@@ -12,15 +12,13 @@ namespace Xamarin.CommunityToolkit.ObjectModel
 
         public AsyncCommand(Func<Task> execute)
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            _execute = execute;
         }
 
         public event EventHandler CanExecuteChanged;
 
         public bool CanExecute(object parameter) => true;
 
-        public Task ExecuteAsync() => _execute();
-
-        public async void Execute(object parameter) => await ExecuteAsync();
+        public async void Execute(object parameter) => await _execute();
     }
 }
