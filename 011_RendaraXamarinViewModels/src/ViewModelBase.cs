@@ -195,7 +195,8 @@ namespace Rendara.XamarinViewModels
         /// </summary>
         protected void InitOcupado()
         {
-            InitOcupado(string.Empty);
+            Busy = true;
+            _dialogService.ShowSplash();
         }
 
         protected void InitOcupado(string message)

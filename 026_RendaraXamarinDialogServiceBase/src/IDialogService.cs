@@ -11,6 +11,8 @@ namespace Rendara.XamarinDialogServiceBase
     {
         Task ShowAlertAsync(string message, string title, string buttonLabel);
 
+        void ShowSplash();
+
         void ShowSplash(string mensaje);
 
         void HideSplash();

@@ -27,6 +27,11 @@ namespace Rendara.XamarinServiciosWeb
         ///     Dirección base de los servicios (se puede sustituir en cada llamada con baseEndpoint)
         /// </summary>
         private readonly string _baseEndpoint;
+
+        /// <summary>
+        ///     Token que se envía cuando la llamada no indica uno
+        /// </summary>
+        public string Token { get; set; }
         #endregion
 
         #region - Constructor
@@ -152,9 +157,10 @@ namespace Rendara.XamarinServiciosWeb
         private async Task<HttpResponseMessage> Send(HttpMethod method, string uri, string token, object content)
         {
             var request = new HttpRequestMessage(method, uri);
-            if (!string.IsNullOrEmpty(token))
+            var authToken = string.IsNullOrEmpty(token) ? Token : token;
+            if (!string.IsNullOrEmpty(authToken))
             {
-                request.Headers.Add(AUTHTOKEN_HEADER, token);
+                request.Headers.Add(AUTHTOKEN_HEADER, authToken);
             }
             if (method != HttpMethod.Get)
             {

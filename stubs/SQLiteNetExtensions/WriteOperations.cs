@@ -31,25 +31,15 @@ namespace SQLiteNetExtensionsAsync.Extensions
             return Write(conn, c => InsertTree(c, element, true, recursive));
         }
 
-        public static Task<int> InsertAllWithChildrenAsync(this SQLiteAsyncConnection conn, IEnumerable elements, bool recursive = false)
-        {
-            return Write(conn, c => elements.Cast<object>().Sum(e => InsertTree(c, e, false, recursive)));
-        }
-
         public static Task<int> InsertOrReplaceAllWithChildrenAsync(this SQLiteAsyncConnection conn, IEnumerable elements, bool recursive = false)
         {
             return Write(conn, c => elements.Cast<object>().Sum(e => InsertTree(c, e, true, recursive)));
         }
 
         /// <summary>
-        /// Deletes the element; when recursive, first its stored children on every CascadeDelete
+        /// Deletes the elements; when recursive, first their stored children on every CascadeDelete
         /// relation (and theirs).
         /// </summary>
-        public static Task<int> DeleteAsync(this SQLiteAsyncConnection conn, object element, bool recursive)
-        {
-            return Write(conn, c => DeleteTree(c, element, recursive));
-        }
-
         public static Task<int> DeleteAllAsync(this SQLiteAsyncConnection conn, IEnumerable<object> elements, bool recursive = false)
         {
             return Write(conn, c => elements.Sum(e => DeleteTree(c, e, recursive)));

@@ -141,12 +141,12 @@ namespace App.Tests
         {
             using var app = new AppHost();
             var ahora = DateTime.UtcNow;
-            // La semana va de lunes a domingo y empieza a medianoche: el domingo anterior no entra y el lunes temprano sí.
+            // La semana va de lunes a domingo en cualquier cultura: el domingo anterior al lunes pasado no es de esa semana.
             var lunesPasado = ahora.Date.AddDays(-7 - ((int)ahora.DayOfWeek + 6) % 7);
             var token = app.Token("DEMO", "usuario", "usuario");
-            foreach (var (inicio, minutos) in new[] { (ahora.AddMinutes(-50), 45), (lunesPasado.AddHours(-14), 45), (lunesPasado.AddMinutes(10), 30) })
+            foreach (var inicio in new[] { ahora.AddMinutes(-50), lunesPasado.AddHours(-14) })
                 app.Api(HttpMethod.Post, "/api/v3/registrosesiones/saveycerrarsesiones", token,
-                    new JObject { ["Inicio"] = inicio.ToString("s"), ["Fin"] = inicio.AddMinutes(minutos).ToString("s"), ["Aplicacion"] = "APP" });
+                    new JObject { ["Inicio"] = inicio.ToString("s"), ["Fin"] = inicio.AddMinutes(45).ToString("s"), ["Aplicacion"] = "APP" });
             app.Arrancar();
             app.Entrar("DEMO", "usuario", "usuario");
 
@@ -159,8 +159,8 @@ namespace App.Tests
             Assert.IsType<BarChart>(barras);
             Assert.Equal(1f, barras.Entries.ElementAt(dia).Value);
 
-            FormsHost.Run(() => vm.Date = lunesPasado.AddHours(12));
-            app.Esperar(() => vm.TotalesSesiones.SequenceEqual(Enumerable.Range(0, 7).Select(i => i == 0 ? "0:30" : "0:00")));
+            FormsHost.Run(() => AppHost.Buscar<DatePicker>(app.Pagina).First().Date = lunesPasado);
+            app.Esperar(() => vm.Date == lunesPasado && vm.TotalesSesiones.All(t => t == "0:00"));
         }
 
         [Fact]

@@ -32,6 +32,31 @@ namespace UI.Tests
             });
         }
 
+        class Ocupado : PlainVM
+        {
+            public void Ocupar() => InitOcupado();
+        }
+
+        [Fact]
+        public void BusyWithoutMessageShowsTheDefaultLoadingText()
+        {
+            UiHost.Run(() =>
+            {
+                ConfigValues.LoadingDefaultMessage = "Cargando";
+                try
+                {
+                    new Ocupado().Ocupar();
+                    Assert.Equal("Cargando", UserDialogs.Loading);
+                }
+                finally
+                {
+                    ConfigValues.LoadingDefaultMessage = string.Empty;
+                    new DialogService().HideSplash();
+                }
+                return Task.CompletedTask;
+            });
+        }
+
         [Fact]
         public void SelectActionAsyncGivesTheOptionChosenOrCancel()
         {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
-using Rendara.ControlsNuGet.Extensions;
 using Xamarin.Forms;
 
 namespace Rendara.ControlsNuGet.Controls
@@ -9,8 +8,7 @@ namespace Rendara.ControlsNuGet.Controls
     /// <summary>
     /// Muestra una vista por elemento de ItemsSource (como mucho MaxItems), creada con ItemTemplate y
     /// con el elemento como BindingContext, dentro del layout que crea ItemsLayout (por defecto un
-    /// StackLayout vertical). Si el layout contiene otro marcado como ItemsHost, los elementos van en
-    /// ese. Se rehace al cambiar la colección.
+    /// StackLayout vertical). Se rehace al cambiar la colección.
     /// </summary>
     public class ItemsControl : ContentView
     {
@@ -54,11 +52,11 @@ namespace Rendara.ControlsNuGet.Controls
 
         #endregion
 
-        Layout<Xamarin.Forms.View> _itemsHost;
+        Layout<Xamarin.Forms.View> _itemsHost = new StackLayout();
 
         public ItemsControl()
         {
-            SetItemsHost(new StackLayout());
+            Content = _itemsHost;
         }
 
         #region Métodos privados
@@ -83,29 +81,13 @@ namespace Rendara.ControlsNuGet.Controls
         static void OnItemsLayoutChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var control = (ItemsControl)bindable;
-            var layout = (newValue as DataTemplate)?.CreateContent() as Layout<Xamarin.Forms.View>;
-
-            control.SetItemsHost(layout ?? new StackLayout());
+            control.Content = control._itemsHost = (Layout<Xamarin.Forms.View>)((DataTemplate)newValue).CreateContent();
             control.CreateItems();
         }
 
         void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             CreateItems();
-        }
-
-        void SetItemsHost(Layout<Xamarin.Forms.View> layout)
-        {
-            Content = layout;
-            _itemsHost = FindItemsHost(layout) ?? layout;
-        }
-
-        static Layout<Xamarin.Forms.View> FindItemsHost(Layout<Xamarin.Forms.View> layout)
-        {
-            if (LayoutExtension.GetIsItemsHost(layout))
-                return layout;
-
-            return layout.Children.OfType<Layout<Xamarin.Forms.View>>().Select(FindItemsHost).FirstOrDefault(host => host != null);
         }
 
         void CreateItems()

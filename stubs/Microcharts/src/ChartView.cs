@@ -1,5 +1,5 @@
 // Stand-in for Microcharts.Forms (not served here): the view that holds a chart. Its platform
-// renderer paints Chart.Draw on a Skia canvas; this host has none, so it only holds it.
+// renderer paints the chart on a Skia canvas; this host has none, so it only holds it.
 using Xamarin.Forms;
 
 namespace Microcharts.Forms

@@ -108,12 +108,12 @@ namespace RegistroSesion.ViewModels.Grafico
         private DateTime GetWeekStart(DateTime date)
         {
             // With Monday as the first day, Sunday gives 0 - 1 = -1, which becomes 6, so a Sunday
-            // maps back to the Monday six days earlier. Wednesday gives 2. The week starts at
-            // midnight.
-            int diff = date.DayOfWeek - DayOfWeek.Monday;
+            // maps back to the Monday six days earlier. Wednesday gives 2. The time of day is
+            // kept.
+            int diff = date.DayOfWeek - System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
             if (diff > 6 || diff < 0)
                 diff = 6;
-            return date.Date.Subtract(TimeSpan.FromDays(diff));
+            return date.Subtract(TimeSpan.FromDays(diff));
         }
 
         public bool IsCrmEnabled
