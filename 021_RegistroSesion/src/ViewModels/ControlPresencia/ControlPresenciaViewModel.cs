@@ -189,7 +189,6 @@ namespace RegistroSesion.ViewModels.ControlPresencia
         {
             await base.PostLoadEntity();
             CompletarSesion(Entity);
-            RefrescarPropiedades();
         }
         #endregion
 

@@ -110,7 +110,7 @@ namespace RegistroSesion.ViewModels.Grafico
             // With Monday as the first day, Sunday gives 0 - 1 = -1, which becomes 6, so a Sunday
             // maps back to the Monday six days earlier. Wednesday gives 2. The time of day is
             // kept.
-            int diff = date.DayOfWeek - System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+            int diff = date.DayOfWeek - DayOfWeek.Monday;
             if (diff > 6 || diff < 0)
                 diff = 6;
             return date.Subtract(TimeSpan.FromDays(diff));
