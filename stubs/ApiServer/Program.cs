@@ -163,6 +163,7 @@ app.MapPost("/api/v3/registrosesiones/saveimagesbbdd", (HttpContext ctx, JsonObj
         var id = Int(imagen, "idUsuarioSesion");
         if (SesionDe(u, id) == null) return NoEncontrado("Sesión", id);
         estado.Imagenes.Add(imagen);
+        Console.WriteLine($"Imagen registrada: sesión {id}, {Str(imagen, "azurePath")}{Str(imagen, "name")}");
         return Results.Json(true);
     }
 }));

@@ -141,6 +141,7 @@ namespace App.Tests
             Assert.Equal(tarea.IdTarea, (int)cerrada["UsuarioSesionesTarea"][0]["IdTarea"]);
             var blobs = FormsHost.RunAsync(() => AzureStorage.ObtenerBlobs(AzureStorage.StorageAccount.AlfaCloudDrive, "demo", "AppRegistroSesiones/")).Result;
             Assert.Contains(blobs, b => b.Name == $"AppRegistroSesiones/{GlobalValues.NUMERODISPOSITIVOFRONTAL}/{nombre}.png");
+            Assert.Contains(app.Servidor.Salida, l => l.StartsWith($"Imagen registrada: sesión {id},") && l.Contains(nombre));
 
             // Borrar pide confirmación.
             AbrirFila(app, id);

@@ -21,6 +21,9 @@ namespace Tests.Shared
         private static readonly object BuildLock = new object();
         private readonly Process _process;
 
+        /// <summary>What the server has printed (e.g. the image records it stores).</summary>
+        public System.Collections.Concurrent.ConcurrentQueue<string> Salida { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
         /// <summary>Port the server listens on (127.0.0.1).</summary>
         public int Port { get; }
 
@@ -51,6 +54,7 @@ namespace Tests.Shared
             _process = new Process { StartInfo = psi, EnableRaisingEvents = true };
             _process.OutputDataReceived += (s, e) =>
             {
+                if (e.Data != null) Salida.Enqueue(e.Data);
                 var m = e.Data == null ? null : Regex.Match(e.Data, @"http://127\.0\.0\.1:(\d+)");
                 if (m != null && m.Success) ready.TrySetResult(int.Parse(m.Groups[1].Value));
             };
