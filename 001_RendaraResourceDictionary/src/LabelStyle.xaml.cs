@@ -11,8 +11,7 @@ namespace Rendara.ResourceDictionary
         /// </summary>
         public LabelStyle()
         {
-            // Loads the XAML, which must resolve its merged resources before any StaticResource
-            // lookup.
+            // Loads the styles declared in markup; without it the dictionary stays empty.
             InitializeComponent();
         }
     }

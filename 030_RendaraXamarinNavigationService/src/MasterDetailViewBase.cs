@@ -8,8 +8,5 @@ namespace Rendara.XamarinNavigationService
     /// </summary>
     public class MasterDetailViewBase : MasterDetailPage
     {
-        public MasterDetailViewBase()
-        {
-        }
     }
 }

@@ -15,6 +15,7 @@ namespace Rendara.XamarinNavigationService
     /// (AddPageViewModelMapping), los enlaza, lo muestra y después lo inicia con los valores recibidos.
     /// Las páginas simples (ConfigValues.SimplePageViewTypes) y los MasterDetail pasan a ser la página
     /// principal; las demás van al Detail del MasterDetail; los popups van por Rg.Plugins.Popup.
+    /// pushPage no se tiene en cuenta: ninguna llamada lo pone a true.
     /// </summary>
     public class NavigationService : INavigationService
     {
@@ -33,12 +34,12 @@ namespace Rendara.XamarinNavigationService
 
         public Task NavigateToAsync(IViewModelBase viewModel, bool backNavigation = true, bool pushPage = false)
         {
-            return InternalNavigateToAsync(viewModel, null, false, null, null, null, backNavigation, pushPage);
+            return InternalNavigateToAsync(viewModel, null, false, null, null, null, backNavigation);
         }
 
         public Task NavigateToAsync(IViewModelBase viewModel, object parameter, object parameter2 = null, object mensaje = null, bool backNavigation = true, bool pushPage = false)
         {
-            return InternalNavigateToAsync(viewModel, parameter, false, null, parameter2, mensaje, backNavigation, pushPage);
+            return InternalNavigateToAsync(viewModel, parameter, false, null, parameter2, mensaje, backNavigation);
         }
 
         public Task NavigateToAsync<TViewModel>(bool backNavigation = true, bool pushPage = false) where TViewModel : IViewModelBase
@@ -53,12 +54,12 @@ namespace Rendara.XamarinNavigationService
 
         public Task NavigateToAsync(Type viewModelType, bool backNavigation = true, bool pushPage = false)
         {
-            return InternalNavigateToAsync(CreateViewModel(viewModelType), null, false, null, null, null, backNavigation, pushPage);
+            return InternalNavigateToAsync(CreateViewModel(viewModelType), null, false, null, null, null, backNavigation);
         }
 
         public Task NavigateToAsync(Type viewModelType, object parameter, object parameter2 = null, object mensaje = null, bool backNavigation = true, bool pushPage = false)
         {
-            return InternalNavigateToAsync(CreateViewModel(viewModelType), parameter, false, null, parameter2, mensaje, backNavigation, pushPage);
+            return InternalNavigateToAsync(CreateViewModel(viewModelType), parameter, false, null, parameter2, mensaje, backNavigation);
         }
 
         public Task NavigateToItemAsync<TViewModel>(int id, object parameter2 = null, object mensaje = null, bool backNavigation = true, bool pushPage = false)
@@ -70,12 +71,12 @@ namespace Rendara.XamarinNavigationService
         public Task NavigateToItemAsync<TViewModel>(int id, object parameter, object parameter2 = null, object mensaje = null, bool backNavigation = true, bool pushPage = false)
            where TViewModel : IViewModelCrud
         {
-            return InternalNavigateToAsync(CreateViewModel(typeof(TViewModel)), parameter, true, id, parameter2, mensaje, backNavigation, pushPage);
+            return InternalNavigateToAsync(CreateViewModel(typeof(TViewModel)), parameter, true, id, parameter2, mensaje, backNavigation);
         }
 
         public Task NavigateToItemAsync(Type viewModelType, int id, object parameter2 = null, object mensaje = null, bool backNavigation = true, bool pushPage = false)
         {
-            return InternalNavigateToAsync(CreateViewModel(viewModelType), null, true, id, parameter2, mensaje, backNavigation, pushPage);
+            return InternalNavigateToAsync(CreateViewModel(viewModelType), null, true, id, parameter2, mensaje, backNavigation);
         }
 
         public async Task NavigateBackAsync()
@@ -183,21 +184,16 @@ namespace Rendara.XamarinNavigationService
             return (mainPage as NavigationPage)?.Navigation;
         }
 
-        async Task InternalNavigateToAsync(IViewModelBase viewModel, object parameter, bool isItem, int? id, object parameter2, object mensaje, bool backNavigation, bool pushPage)
+        async Task InternalNavigateToAsync(IViewModelBase viewModel, object parameter, bool isItem, int? id, object parameter2, object mensaje, bool backNavigation)
         {
             Page page = CreatePage(viewModel);
             Page mainPage = Application.Current.MainPage;
 
-            if (pushPage && mainPage != null)
-            {
-                // Se apila en la navegación de la página que se está mostrando.
-                await (GetCurrentNavigation() ?? mainPage.Navigation).PushAsync(page);
-            }
-            else if (page is MasterDetailPage)
+            if (page is MasterDetailPage)
             {
                 Application.Current.MainPage = page;
             }
-            else if (ConfigValues.SimplePageViewTypes != null && ConfigValues.SimplePageViewTypes.Contains(page.GetType()))
+            else if (ConfigValues.SimplePageViewTypes.Contains(page.GetType()))
             {
                 Application.Current.MainPage = CreateNavigationPage(page);
             }

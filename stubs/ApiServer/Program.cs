@@ -3,17 +3,15 @@
 // V2 answers are enveloped ({success, message, code, response}; errors: success=false + message),
 // V3 answers are the bare payload (errors: HTTP 4xx with the message as text).
 // Subscriptions, users, persons, groups, tasks and incidents come from datos.json (beside the dll);
-// tokens, sessions, devices, push tokens, image records and mails live in memory while it runs.
+// tokens, sessions, devices and push tokens live in memory while it runs; image records and mails
+// are checked and answered (each image record is printed).
 // Start: dotnet run --project stubs/ApiServer --urls http://127.0.0.1:PORT
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 var builder = WebApplication.CreateBuilder(args);
-if (string.IsNullOrEmpty(builder.Configuration["urls"]))
-    builder.WebHost.UseUrls("http://127.0.0.1:5080");
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
 var app = builder.Build();
@@ -162,7 +160,6 @@ app.MapPost("/api/v3/registrosesiones/saveimagesbbdd", (HttpContext ctx, JsonObj
     {
         var id = Int(imagen, "idUsuarioSesion");
         if (SesionDe(u, id) == null) return NoEncontrado("Sesión", id);
-        estado.Imagenes.Add(imagen);
         Console.WriteLine($"Imagen registrada: sesión {id}, {Str(imagen, "azurePath")}{Str(imagen, "name")}");
         return Results.Json(true);
     }
@@ -227,9 +224,7 @@ app.MapPost("/api/v3/notificacionesregistrosesion/saveTokenNotificacion", (HttpC
 
 app.MapPost("/api/v3/comunicacion/sendemail", (HttpContext ctx, JsonNode? mensaje) => ConUsuario(ctx, u =>
 {
-    if (mensaje == null) return Results.Text("Mensaje vacío", statusCode: 400);
-    lock (estado) estado.Correos.Add(mensaje);
-    return Results.Json(true);
+    return mensaje == null ? Results.Text("Mensaje vacío", statusCode: 400) : Results.Json(true);
 }));
 
 app.Start();
@@ -306,7 +301,6 @@ static string Md5(string? s) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.G
 class Estado
 {
     public Dictionary<string, JsonNode> Tokens = new();
-    public List<JsonObject> Sesiones = new(), Dispositivos = new(), PushDevices = new(), Imagenes = new();
-    public List<JsonNode> Correos = new();
+    public List<JsonObject> Sesiones = new(), Dispositivos = new(), PushDevices = new();
     public int UltimoIdSesion, UltimoIdHijo;
 }

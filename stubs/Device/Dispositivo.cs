@@ -87,15 +87,8 @@ namespace DeviceStub
                     mostradas.Add(md.Master);
                     pagina = md.Detail;
                 }
-                else if (pagina is FlyoutPage fp)
-                {
-                    mostradas.Add(fp.Flyout);
-                    pagina = fp.Detail;
-                }
                 else if (pagina is NavigationPage np)
                     pagina = np.CurrentPage;
-                else if (pagina is TabbedPage tp)
-                    pagina = tp.CurrentPage;
                 else
                 {
                     mostradas.Add(pagina);
@@ -204,11 +197,10 @@ namespace DeviceStub
             switch (e)
             {
                 case Label l:
-                    string texto = l.FormattedText?.ToString() ?? l.Text;
                     if (tocar != null)
-                        Numerar(l, "texto pulsable: " + texto, tocar, sb);
-                    else if (!string.IsNullOrWhiteSpace(texto))
-                        sb.AppendLine("    " + texto);
+                        Numerar(l, "texto pulsable: " + l.Text, tocar, sb);
+                    else if (!string.IsNullOrWhiteSpace(l.Text))
+                        sb.AppendLine("    " + l.Text);
                     return;
                 case Entry en:
                     Numerar(en, "entrada: " + (en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text), null, sb);
@@ -282,15 +274,13 @@ namespace DeviceStub
 
         static string TextoCelda(Cell celda)
         {
-            if (celda is TextCell tc)
-                return $"{tc.Text} {tc.Detail}".Trim();
             var textos = new List<string>();
             void Recoger(Element e)
             {
                 if (e is VisualElement v && !v.IsVisible)
                     return;
-                if (e is Label l && !string.IsNullOrWhiteSpace(l.FormattedText?.ToString() ?? l.Text))
-                    textos.Add(l.FormattedText?.ToString() ?? l.Text);
+                if (e is Label l && !string.IsNullOrWhiteSpace(l.Text))
+                    textos.Add(l.Text);
                 foreach (var hijo in ((IElementController)e).LogicalChildren)
                     Recoger(hijo);
             }
@@ -304,7 +294,6 @@ namespace DeviceStub
             switch (fuente)
             {
                 case FileImageSource f: return Path.GetFileName(f.File);
-                case UriImageSource u: return u.Uri?.ToString();
                 case null: return "-";
                 default: return "(imagen)";
             }

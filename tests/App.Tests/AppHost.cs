@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using RegistroSesion;
 using RegistroSesion.Resources;
 using RegistroSesion.Services.WebService;
+using RegistroSesion.ViewModels.Main;
 using RegistroSesion.Views.Main;
 using Rendara.XamarinSqliteBase;
 using SQLite;
@@ -114,6 +115,14 @@ namespace App.Tests
 
         public MainView Principal => FormsHost.Run(() => App.MainPage as MainView);
 
+        public MainMenuViewModel Menu => FormsHost.Run(() => (MainMenuViewModel)Principal.Master.BindingContext);
+
+        /// <summary>
+        /// Elige en el menú lateral la entrada con el texto de esa clave.
+        /// </summary>
+        public void Elegir(string entrada) =>
+            FormsHost.Run(() => Buscar<ListView>(Principal.Master).First().SelectedItem = Menu.Menu.First(m => m.Name == Texto(entrada)));
+
         /// <summary>
         /// Espera a que se cumpla la condición (en el hilo principal) dejando trabajar a la app.
         /// </summary>
@@ -192,10 +201,11 @@ namespace App.Tests
         }
 
         /// <summary>
-        /// El formulario de acceso se ve cuando el login automático no sigue adelante.
+        /// El formulario de acceso se ve cuando el login automático no sigue adelante; se escribe en él
+        /// cuando ya ha cargado las credenciales guardadas (si no, las escritas se pierden).
         /// </summary>
         public void EsperarLogin() =>
-            Esperar(() => Pagina is RegistroSesion.Views.Login.LoginView && !Vm<RegistroSesion.ViewModels.Login.LoginViewModel>().IsAutomatic);
+            Esperar(() => Pagina is RegistroSesion.Views.Login.LoginView && !Vm<RegistroSesion.ViewModels.Login.LoginViewModel>().IsAutomatic && UserDialogs.Loading == null);
 
         public SQLiteConnection BaseDeDatos() => new SQLiteConnection(SqliteClientTemporal.Ruta);
 

@@ -12,7 +12,6 @@ using RegistroSesion.Models;
 using RegistroSesion.ViewModels.Grafico;
 using RegistroSesion.ViewModels.Incidencias;
 using RegistroSesion.ViewModels.Login;
-using RegistroSesion.ViewModels.Main;
 using RegistroSesion.ViewModels.Opciones;
 using RegistroSesion.Views.ControlPresencia;
 using RegistroSesion.Views.Grafico;
@@ -35,11 +34,6 @@ namespace App.Tests
         static readonly string[] Tablas = { "Credenciales", "Log", "UsuariosSesiones", "UsuariosSesionesTarea", "Tareas",
             "UsuariosSesionesIncidencia", "IncidenciasSesiones", "Personas", "OpcionesUsuario" };
 
-        static MainMenuViewModel Menu(AppHost app) => FormsHost.Run(() => (MainMenuViewModel)app.Principal.Master.BindingContext);
-
-        static void Elegir(AppHost app, string entrada) =>
-            FormsHost.Run(() => AppHost.Buscar<ListView>(app.Principal.Master).First().SelectedItem = Menu(app).Menu.First(m => m.Name == Texto(entrada)));
-
         [Fact]
         public void Arranque_CreaLasTablasYMuestraElLogin_OEntraSoloConCredencialesGuardadas()
         {
@@ -60,7 +54,7 @@ namespace App.Tests
                 }
                 app.Arrancar();
                 app.Esperar(() => app.Principal != null);
-                Assert.Equal("usuario", Menu(app).Usuario);
+                Assert.Equal("usuario", app.Menu.Usuario);
             }
         }
 
@@ -94,7 +88,7 @@ namespace App.Tests
             var textos = FormsHost.Run(() => AppHost.Buscar<Label>(app.Principal.Master).Select(l => l.Text).ToList());
             Assert.Contains("DEMO", textos);
             Assert.Contains("usuario", textos);
-            Assert.Equal(new[] { "SesionesUsuario", "Estadisticas", "Ayuda" }.Select(Texto), Menu(app).Menu.Select(m => m.Name));
+            Assert.Equal(new[] { "SesionesUsuario", "Estadisticas", "Ayuda" }.Select(Texto), app.Menu.Menu.Select(m => m.Name));
         }
 
         [Fact]
@@ -104,16 +98,16 @@ namespace App.Tests
             app.Arrancar();
             app.Entrar("DEMO", "usuario", "usuario");
 
-            Elegir(app, "SesionesUsuario");
+            app.Elegir("SesionesUsuario");
             app.Esperar(() => app.Pagina is ListaControlPresenciaView);
-            Elegir(app, "Estadisticas");
+            app.Elegir("Estadisticas");
             app.Esperar(() => app.Pagina is GraficoView);
             var abiertas = new List<Uri>();
             Action<Uri> abrir = abiertas.Add;
             EssentialsHost.UriOpened += abrir;
             try
             {
-                Elegir(app, "Ayuda");
+                app.Elegir("Ayuda");
                 app.Esperar(() => abiertas.Any(u => u.Host == "vimeo.com"));
             }
             finally
@@ -150,7 +144,7 @@ namespace App.Tests
             app.Arrancar();
             app.Entrar("DEMO", "usuario", "usuario");
 
-            Elegir(app, "Estadisticas");
+            app.Elegir("Estadisticas");
             app.Esperar(() => app.Pagina is GraficoView && app.Vm<GraficoViewModel>().TotalesSesiones != null);
             var vm = app.Vm<GraficoViewModel>();
             int dia = ((int)ahora.AddMinutes(-50).DayOfWeek + 6) % 7;
@@ -182,7 +176,7 @@ namespace App.Tests
             var blobs = FormsHost.RunAsync(() => AzureStorage.ObtenerBlobs(AzureStorage.StorageAccount.AlfaCloudDrive, "demo", "AppQuateraRegistroSesion/Database/")).Result;
             Assert.Contains(blobs, b => b.Name.EndsWith(".zip") && b.Properties.LastModified >= antes);
 
-            Elegir(app, "Estadisticas");
+            app.Elegir("Estadisticas");
             app.Esperar(() => { using var db = app.BaseDeDatos(); return db.Table<OpcionesUsuario>().Any(o => !o.LoginAutomatico); });
 
             app.Arrancar();

@@ -9,7 +9,6 @@ using RegistroSesion.Helpers;
 using RegistroSesion.ViewModels.ContenedorImagen;
 using RegistroSesion.ViewModels.ControlPresencia;
 using RegistroSesion.ViewModels.Incidencias;
-using RegistroSesion.ViewModels.Main;
 using RegistroSesion.Views.ContenedorImagen;
 using RegistroSesion.Views.ControlPresencia;
 using RegistroSesion.Views.Incidencias;
@@ -29,21 +28,15 @@ namespace App.Tests
     {
         static ControlPresenciaViewModel Sesion(AppHost app) => app.Vm<ControlPresenciaViewModel>();
 
-        /// <summary>
-        /// Arranca y entra cuando el login ya ha cargado las credenciales guardadas (si no, las
-        /// escritas se pierden).
-        /// </summary>
         static void Entrar(AppHost app, string usuario)
         {
             app.Arrancar();
-            app.Esperar(() => app.Pagina is RegistroSesion.Views.Login.LoginView && UserDialogs.Loading == null);
             app.Entrar("DEMO", usuario, usuario);
         }
 
         static void Lista(AppHost app)
         {
-            FormsHost.Run(() => Buscar<ListView>(app.Principal.Master).First().SelectedItem =
-                ((MainMenuViewModel)app.Principal.Master.BindingContext).Menu.First(m => m.Name == Texto("SesionesUsuario")));
+            app.Elegir("SesionesUsuario");
             app.Esperar(() => app.Pagina is ListaControlPresenciaView && app.Vm<ListaControlPresenciaViewModel>().GroupItems != null);
         }
 

@@ -10,18 +10,17 @@ namespace Tests.Shared
     /// Starts the API server stand-in (stubs/ApiServer, its built dll) on a free loopback port and
     /// stops it on Dispose. Each instance is its own server process with its own port and fresh
     /// in-memory state (sessions, tokens, devices). Usable directly or as an xunit IClassFixture.
-    /// The test project should reference stubs/ApiServer with ReferenceOutputAssembly="false" so
-    /// the dll is built beside it; if it is missing it is built here once. In the test csproj:
+    /// The test project references stubs/ApiServer with ReferenceOutputAssembly="false" so the
+    /// dll is built beside it. In the test csproj:
     ///   &lt;Compile Include="../Shared/**/*.cs" /&gt;
     ///   &lt;ProjectReference Include="../../stubs/ApiServer/ApiServer.csproj" ReferenceOutputAssembly="false" /&gt;
-    /// The server process also ends when the test process ends.
+    /// The server process also ends when the test process ends (--parentpid).
     /// </summary>
     public sealed class ApiServerHost : IDisposable
     {
-        private static readonly object BuildLock = new object();
         private readonly Process _process;
 
-        /// <summary>What the server has printed (e.g. the image records it stores).</summary>
+        /// <summary>What the server has printed (e.g. each image record it receives).</summary>
         public System.Collections.Concurrent.ConcurrentQueue<string> Salida { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
         /// <summary>Port the server listens on (127.0.0.1).</summary>
@@ -63,7 +62,6 @@ namespace Tests.Shared
             _process.Start();
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => Dispose();
 
             Port = ready.Task.Wait(TimeSpan.FromSeconds(90)) ? ready.Task.Result : -1;
             if (Port <= 0)
@@ -94,22 +92,7 @@ namespace Tests.Shared
             var tfm = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             var config = tfm.Parent;
             var binRoot = config.Parent.Parent;
-            var dll = Path.Combine(binRoot.FullName, "ApiServer", config.Name, tfm.Name, "ApiServer.dll");
-            lock (BuildLock)
-            {
-                if (!File.Exists(dll))
-                {
-                    var root = tfm;
-                    while (root != null && !File.Exists(Path.Combine(root.FullName, "RegistroSesion.slnx"))) root = root.Parent;
-                    var psi = new ProcessStartInfo("dotnet") { UseShellExecute = false };
-                    foreach (var a in new[] { "build", Path.Combine(root.FullName, "stubs", "ApiServer", "ApiServer.csproj"), "-c", config.Name })
-                        psi.ArgumentList.Add(a);
-                    psi.Environment["RS_SLOT"] = binRoot.Parent.Name;
-                    using var p = Process.Start(psi);
-                    p.WaitForExit();
-                }
-            }
-            return dll;
+            return Path.Combine(binRoot.FullName, "ApiServer", config.Name, tfm.Name, "ApiServer.dll");
         }
     }
 }

@@ -107,18 +107,18 @@ namespace UI.Tests
                 Assert.Single(Detail.Navigation.NavigationStack);
 
                 // A failed save sends nothing and stays.
-                received = null;
-                UiHost.Run(async () =>
-                {
-                    await UiHost.Nav.NavigateToAsync<MasterVM>();
-                    await UiHost.Nav.NavigateToAsync<PlainVM>();
-                    await UiHost.Nav.NavigateToAsync<ItemVM>(new Item { Id = 4 });
-                    vm = (ItemVM)Detail.CurrentPage.BindingContext;
-                    vm.SaveOk = false;
-                    vm.SaveCommand.Execute(null);
-                });
                 if (save)
                 {
+                    received = null;
+                    UiHost.Run(async () =>
+                    {
+                        await UiHost.Nav.NavigateToAsync<MasterVM>();
+                        await UiHost.Nav.NavigateToAsync<PlainVM>();
+                        await UiHost.Nav.NavigateToAsync<ItemVM>(new Item { Id = 4 });
+                        vm = (ItemVM)Detail.CurrentPage.BindingContext;
+                        vm.SaveOk = false;
+                        vm.SaveCommand.Execute(null);
+                    });
                     Assert.Null(received);
                     Assert.Equal(2, Detail.Navigation.NavigationStack.Count);
                 }

@@ -24,7 +24,7 @@ namespace UI.Tests
     {
         static bool _ready;
 
-        public static NavigationService Nav => (NavigationService)Locator.Instance.Resolve<INavigationService>();
+        public static INavigationService Nav => Locator.Instance.Resolve<INavigationService>();
 
         /// <summary>Runs a test body on the main thread, on a new Application, with no dialog shown.</summary>
         public static void Run(Func<Task> body)

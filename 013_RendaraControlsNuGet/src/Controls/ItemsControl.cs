@@ -99,15 +99,10 @@ namespace Rendara.ControlsNuGet.Controls
 
             foreach (var item in ItemsSource.Cast<object>().Take(MaxItems))
             {
-                _itemsHost.Children.Add(CreateItemView(item));
+                var view = (Xamarin.Forms.View)ItemTemplate.CreateContent();
+                view.BindingContext = item;
+                _itemsHost.Children.Add(view);
             }
-        }
-
-        Xamarin.Forms.View CreateItemView(object item)
-        {
-            var view = (Xamarin.Forms.View)ItemTemplate.CreateContent();
-            view.BindingContext = item;
-            return view;
         }
 
         #endregion

@@ -5,9 +5,7 @@
 //   FormsHost.Init()                 once per process (later calls do nothing): sets
 //                                    Device.PlatformServices (RuntimePlatform "Android"), Device.Info,
 //                                    Device.Idiom (Phone) and the ISystemResourcesProvider, and starts
-//                                    the one main thread.
-//   FormsHost.MainThread             that thread; its SynchronizationContext posts back to it, so
-//                                    awaits in app code resume there.
+//                                    the one main thread (awaits in app code resume there).
 //   FormsHost.Run(action) / Run(func)             runs on the main thread and waits for it.
 //   FormsHost.RunAsync(func) / RunAsync<T>(func)  starts async work on the main thread; the task ends
 //                                    when that work ends (exceptions come back through it).
@@ -15,11 +13,10 @@
 //                                    quietMs in a row (work on other threads that posts back later is
 //                                    caught as long as it posts within quietMs); false on timeout.
 //                                    Call it (and AdvanceTime) from another thread than the main one.
-//   FormsHost.Now                    the virtual clock that Device.StartTimer runs on (starts at zero).
-//   FormsHost.AdvanceTime(span)      lets time pass: moves the clock forward, running on the main
-//                                    thread every timer callback that falls due, in time order (a
-//                                    callback returning true is called again one interval later).
-//   FormsHost.TimerCount             timers still running.
+//   FormsHost.AdvanceTime(span)      lets time pass on the virtual clock that Device.StartTimer runs
+//                                    on: runs on the main thread every timer callback that falls due,
+//                                    in time order (a callback returning true is called again one
+//                                    interval later).
 //
 // Animations finish at once (the ticker reports the system's animations as off), as on a phone in
 // power-save mode: awaited ScaleTo/FadeTo end at once and looping ones don't repeat.
@@ -41,17 +38,13 @@ namespace DeviceStub
         static readonly object _timersLock = new object();
         static readonly List<HostTimer> _timers = new List<HostTimer>();
         static TimeSpan _now = TimeSpan.Zero;
-        static long _timerSeq;
 
         class HostTimer
         {
             public TimeSpan Due;
             public TimeSpan Interval;
             public Func<bool> Callback;
-            public long Seq;
         }
-
-        public static Thread MainThread => _loop?.Thread;
 
         public static void Init()
         {
@@ -77,7 +70,6 @@ namespace DeviceStub
 
         public static T Run<T>(Func<T> func)
         {
-            CheckInit();
             if (Thread.CurrentThread == _loop.Thread)
                 return func();
 
@@ -105,7 +97,6 @@ namespace DeviceStub
 
         public static Task<T> RunAsync<T>(Func<Task<T>> work)
         {
-            CheckInit();
             var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
             _loop.Post(async _ =>
             {
@@ -115,51 +106,22 @@ namespace DeviceStub
             return tcs.Task;
         }
 
-        public static bool WaitIdle(int quietMs = 100, int timeoutMs = 10000)
-        {
-            CheckInit();
-            if (Thread.CurrentThread == _loop.Thread)
-                throw new InvalidOperationException("WaitIdle waits for the main thread: call it from another thread");
-            return _loop.WaitIdle(quietMs, timeoutMs);
-        }
-
-        public static void BeginInvokeOnMainThread(Action action)
-        {
-            CheckInit();
-            _loop.Post(_ => action(), null);
-        }
-
-        static void CheckInit()
-        {
-            if (_loop == null)
-                throw new InvalidOperationException("FormsHost.Init() must run first");
-        }
+        public static bool WaitIdle(int quietMs = 100, int timeoutMs = 10000) => _loop.WaitIdle(quietMs, timeoutMs);
 
         #endregion
 
         #region Temporizadores
 
-        public static TimeSpan Now
-        {
-            get { lock (_timersLock) return _now; }
-        }
-
-        public static int TimerCount
-        {
-            get { lock (_timersLock) return _timers.Count; }
-        }
-
         internal static void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             lock (_timersLock)
             {
-                _timers.Add(new HostTimer { Due = _now + interval, Interval = interval, Callback = callback, Seq = _timerSeq++ });
+                _timers.Add(new HostTimer { Due = _now + interval, Interval = interval, Callback = callback });
             }
         }
 
         public static void AdvanceTime(TimeSpan span)
         {
-            CheckInit();
             TimeSpan end;
             lock (_timersLock)
                 end = _now + span;
@@ -169,9 +131,10 @@ namespace DeviceStub
                 HostTimer next = null;
                 lock (_timersLock)
                 {
+                    // The list keeps the order timers were (re)started in: the first one wins a tie.
                     foreach (var t in _timers)
                     {
-                        if (t.Due <= end && (next == null || t.Due < next.Due || (t.Due == next.Due && t.Seq < next.Seq)))
+                        if (t.Due <= end && (next == null || t.Due < next.Due))
                             next = t;
                     }
                     if (next == null)
@@ -190,9 +153,7 @@ namespace DeviceStub
                 {
                     lock (_timersLock)
                     {
-                        // An interval of zero would fire forever at the same instant.
-                        next.Due = _now + (next.Interval > TimeSpan.Zero ? next.Interval : TimeSpan.FromMilliseconds(1));
-                        next.Seq = _timerSeq++;
+                        next.Due = _now + next.Interval;
                         _timers.Add(next);
                     }
                 }

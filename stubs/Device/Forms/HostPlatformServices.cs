@@ -67,8 +67,7 @@ namespace DeviceStub
             {
                 var response = await client.GetAsync(uri, cancellationToken);
                 response.EnsureSuccessStatusCode();
-                var ms = new MemoryStream(await response.Content.ReadAsByteArrayAsync(cancellationToken));
-                return ms;
+                return new MemoryStream(await response.Content.ReadAsByteArrayAsync(cancellationToken));
             }
         }
 

@@ -15,7 +15,8 @@ namespace Xamarin.CommunityToolkit.ObjectModel
             _execute = execute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        // CanExecute is always true, so it never changes.
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
         public bool CanExecute(object parameter) => true;
 

@@ -23,7 +23,7 @@ namespace Xamarin.Essentials
     {
         public static Task OpenAsync(Uri uri)
         {
-            EssentialsHost.OpenUri(uri ?? throw new ArgumentNullException(nameof(uri)));
+            EssentialsHost.OpenUri(uri);
             return Task.CompletedTask;
         }
     }
