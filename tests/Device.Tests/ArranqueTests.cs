@@ -3,21 +3,53 @@ using System.IO;
 using System.Linq;
 using DeviceStub;
 using RegistroSesion.Droid;
+using RegistroSesion.Resources;
 using RegistroSesion.Views.Login;
+using Tests.Shared;
 using Xunit;
 
 namespace Device.Tests
 {
-    public class ArranqueTests
+    public class ArranqueTests : IClassFixture<ApiServerHost>
     {
+        public ArranqueTests(ApiServerHost servidor)
+        {
+            Environment.SetEnvironmentVariable("REGISTROSESION_API", servidor.BaseUrl);
+            Environment.SetEnvironmentVariable("REGISTROSESION_IP_SERVICE", servidor.IpServiceUrl);
+            Dispositivo.Encender(Path.Combine(Path.GetTempPath(), "device-tests-" + Guid.NewGuid().ToString("N")));
+        }
+
         [Fact]
         public void SplashActivity_abre_MainActivity_y_la_app_muestra_el_login()
         {
-            Dispositivo.Encender(Path.Combine(Path.GetTempPath(), "device-tests-" + Guid.NewGuid().ToString("N")));
-
             // La splash (NoHistory) se cierra al abrir MainActivity, que carga la app en su página de inicio.
             Assert.IsType<MainActivity>(Android.App.Application.Actividades.Single());
             Assert.IsType<LoginView>(Dispositivo.PaginaVisible);
+        }
+
+        /// <summary>
+        /// Como en la consola: se ve la pantalla (que numera sus controles), se da la orden y se
+        /// devuelve lo que se ve después.
+        /// </summary>
+        static string Orden(string orden)
+        {
+            Dispositivo.Pantalla();
+            Dispositivo.Ejecutar(orden);
+            return Dispositivo.Pantalla();
+        }
+
+        [Fact]
+        public void El_recordatorio_de_dos_horas_avisa_solo_con_una_sesion_abierta()
+        {
+            foreach (var orden in new[] { "type 2 DEMO", "type 3 usuario", "type 4 usuario", "tap 6" })
+                Orden(orden);
+            string recordatorio = AppResourceManager.GetResource("RecordatorioSesion");
+
+            Assert.DoesNotContain(recordatorio, Orden("wait 120"));
+
+            Orden("tap 2");
+            Orden("answer 1");
+            Assert.Contains($"{recordatorio} - {AppResourceManager.GetResource("ExisteSesionIniciada")}", Orden("wait 120"));
         }
     }
 }

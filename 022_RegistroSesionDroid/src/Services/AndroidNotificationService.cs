@@ -54,8 +54,8 @@ namespace RegistroSesion.Droid.Services
             {
                 var data = await new WebServiceComun().GetUltimaSesionAbierta();
 
-                // A null result means no open session, so no reminder is shown.
-                if (data != null)
+                // With no open session the server answers an empty one (Id 0), so no reminder is shown.
+                if (data != null && data.Id != 0)
                 {
                     RunNotifications(AppResourceManager.GetResource("RecordatorioSesion"), AppResourceManager.GetResource("ExisteSesionIniciada"));
                 }
