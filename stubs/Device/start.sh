@@ -11,18 +11,8 @@ dotnet build stubs/Device/Device.csproj -v q -nologo >/dev/null
 
 PIDS=()
 trap 'kill "${PIDS[@]}" 2>/dev/null || true' EXIT
-listening() { (echo > "/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
-
-if ! listening 10000; then
-  if [ ! -x .build/tools/node_modules/.bin/azurite-blob ]; then
-    mkdir -p .build/tools && echo '{"private":true}' > .build/tools/package.json
-    npm install --no-audit --no-fund --prefix .build/tools azurite >/dev/null
-  fi
-  mkdir -p .build/azurite
-  .build/tools/node_modules/.bin/azurite-blob --blobHost 127.0.0.1 --blobPort 10000 \
-    --skipApiVersionCheck --disableTelemetry --location .build/azurite --silent >/dev/null &
-  PIDS+=($!)
-fi
+source .ci/azurite
+[ -z "$AZURITE_PID" ] || PIDS+=($AZURITE_PID)
 dotnet "$BIN/ApiServer/Debug/net10.0/ApiServer.dll" --urls http://127.0.0.1:5080 >/dev/null &
 PIDS+=($!)
 for i in $(seq 1 60); do listening 10000 && listening 5080 && break; sleep 0.5; done
