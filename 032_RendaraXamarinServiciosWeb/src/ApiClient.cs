@@ -181,7 +181,7 @@ namespace Rendara.XamarinServiciosWeb
                 Response<T> result = null;
                 try
                 {
-                    result = JsonConvert.DeserializeObject<Response<T>>(body);
+                    result = JsonConvert.DeserializeObject<Response<T>>(body, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
                 }
                 catch (JsonException)
                 {

@@ -16,6 +16,7 @@ namespace Web.Tests
     public class WebTests : IClassFixture<ApiServerHost>
     {
         private const string LOGIN = "/api/v2/seguridadinternet/login?";
+        private const string ENTORNO = "/api/v2/seguridadinternet/GetEntornoSuscripcion?";
         private const string TAREAS = "/api/v3/registrosesiones/gettareasbyidpersona";
         private readonly ApiServerHost _server;
 
@@ -43,6 +44,13 @@ namespace Web.Tests
             var ws = new Servicio(_server.BaseUrl);
             var ex = await Assert.ThrowsAsync<Exception>(() => ws.GetServiceBaseV2(() => ws.Instance.GetAsyncV2<string>(LOGIN, null, Credenciales("usuario", "mal")), true));
             Assert.Equal("Usuario o contraseña incorrectos", ex.Message);
+
+            // Con un resultado de tipo valor ("response": null) llega el mismo sobre del servidor.
+            var entorno = new Dictionary<string, string> { { "nombreSuscripcion", "NOEXISTE" } };
+            var sobre = await ws.Instance.GetAsyncV2<int>(ENTORNO, null, entorno);
+            Assert.Equal((false, 404, "Suscripción no encontrada", 0), (sobre.success, sobre.code, sobre.message, sobre.response));
+            ex = await Assert.ThrowsAsync<Exception>(() => ws.GetServiceBaseV2(() => ws.Instance.GetAsyncV2<int>(ENTORNO, null, entorno), true));
+            Assert.Equal("Suscripción no encontrada", ex.Message);
         }
 
         [Fact]
