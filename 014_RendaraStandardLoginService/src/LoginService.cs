@@ -3,13 +3,14 @@ using Rendara.StandardLoginServiceBase;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace Rendara.StandardLoginService
 {
     public class LoginService : ILoginService
     {
-        private const string LOGIN_URI_STRING = "{0}/api/v2/seguridadinternet/login?suscripcion={1}&usuario={2}&password={3}&sesion=false";
+        private const string LOGIN_URI_STRING = "{0}/api/v2/seguridadinternet/login";
         private const string LOGOUT_URI_STRING = "{0}/api/v2/seguridadinternet/logout";
         private const string GET_TOKEN_USUARIO = "{0}/api/v2/seguridadinternet/tokenUsuario";
         private const string AUTHTOKEN_HEADER = "authtoken";
@@ -26,11 +27,11 @@ namespace Rendara.StandardLoginService
         public async Task<TokenUsuario> GetTokenUsuario(string serverUri, string token)
         {
             var uri = GetTokenUsuarioUri(serverUri);
-            HttpClient httpClient = new HttpClient();
-            var httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
+            using HttpClient httpClient = new HttpClient();
+            using var httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
             httpRequestMessage.Headers.Add(AUTHTOKEN_HEADER, token);
 
-            var httpResponse = await httpClient.SendAsync(httpRequestMessage);
+            using var httpResponse = await httpClient.SendAsync(httpRequestMessage);
             if (!httpResponse.IsSuccessStatusCode)
                 return null;
 
@@ -43,13 +44,13 @@ namespace Rendara.StandardLoginService
 
         public async Task<bool> LogoutAsync(string serverUri)
         {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             var uri = GetLogoutUri(serverUri);
-            var httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
+            using var httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
             httpRequestMessage.Headers.Add(AUTHTOKEN_HEADER, Token);
             try
             {
-                var httpResponse = await httpClient.SendAsync(httpRequestMessage);
+                using var httpResponse = await httpClient.SendAsync(httpRequestMessage);
                 if (!httpResponse.IsSuccessStatusCode)
                     return false;
 
@@ -57,6 +58,8 @@ namespace Rendara.StandardLoginService
                 var result = JsonConvert.DeserializeObject<GenericResponse>(logoutContent);
                 if (!result.success)
                     return false;
+
+                Token = null;
             }
             catch (Exception)
             {
@@ -69,12 +72,12 @@ namespace Rendara.StandardLoginService
 
         public async Task<bool> ValidateCredencialesAsync(string serverUri, ICredenciales credenciales)
         {
-            HttpClient httpClient = new HttpClient();
-            var uri = GetLoginUri(serverUri, credenciales);
+            using HttpClient httpClient = new HttpClient();
+            var uri = GetLoginUri(serverUri);
 
             try
             {
-                var httpResponse = await httpClient.GetAsync(uri);
+                using var httpResponse = await httpClient.PostAsync(uri, GetLoginContent(credenciales));
                 if (!httpResponse.IsSuccessStatusCode)
                     return false;
 
@@ -94,12 +97,16 @@ namespace Rendara.StandardLoginService
             return true;
         }
 
-        private Uri GetLoginUri(string serverUri, ICredenciales credenciales)
+        private Uri GetLoginUri(string serverUri)
         {
-            return new Uri(string.Format(LOGIN_URI_STRING, serverUri,
-                Uri.EscapeDataString(credenciales.Suscripcion ?? string.Empty),
-                Uri.EscapeDataString(credenciales.Usuario ?? string.Empty),
-                Uri.EscapeDataString(credenciales.Password ?? string.Empty)));
+            return new Uri(string.Format(LOGIN_URI_STRING, serverUri));
+        }
+
+        // The credentials travel in the request body, never in the address.
+        private HttpContent GetLoginContent(ICredenciales credenciales)
+        {
+            return new StringContent(JsonConvert.SerializeObject(new { suscripcion = credenciales.Suscripcion ?? string.Empty,
+                usuario = credenciales.Usuario ?? string.Empty, password = credenciales.Password ?? string.Empty, sesion = false }), Encoding.UTF8, "application/json");
         }
 
         private Uri GetLogoutUri(string serverUri)

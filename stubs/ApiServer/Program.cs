@@ -20,9 +20,10 @@ var datos = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirector
 var estado = new Estado();
 
 // ---------- V2: seguridad ----------
-app.MapGet("/api/v2/seguridadinternet/login", (string? suscripcion, string? usuario, string? password) =>
+// Las credenciales llegan en el cuerpo (JSON), no en la dirección.
+app.MapPost("/api/v2/seguridadinternet/login", (JsonObject credenciales) =>
 {
-    var u = BuscarUsuario(suscripcion, usuario, password);
+    var u = BuscarUsuario(Str(credenciales, "suscripcion"), Str(credenciales, "usuario"), Str(credenciales, "password"));
     if (u == null) return V2Error("Usuario o contraseña incorrectos", 401);
     var token = Guid.NewGuid().ToString("N");
     lock (estado) estado.Tokens[token] = u;
@@ -55,9 +56,10 @@ app.MapGet("/api/v2/seguridadinternet/GetEntornoSuscripcion", (string? nombreSus
     return s == null ? V2Error("Suscripción no encontrada", 404) : V2(Int(s, "Entorno"));
 });
 
-app.MapGet("/api/v3/SeguridadInternet/permisosUsuario", (HttpContext ctx, string? suscripcion, string? usuario, string? password) =>
+app.MapPost("/api/v3/SeguridadInternet/permisosUsuario", (HttpContext ctx, JsonObject credenciales) =>
 {
     if (UsuarioDe(ctx) == null) return SinToken();
+    string? suscripcion = Str(credenciales, "suscripcion"), usuario = Str(credenciales, "usuario"), password = Str(credenciales, "password");
     var u = BuscarUsuario(suscripcion, usuario, password);
     if (u == null) return Results.Text("Usuario o contraseña incorrectos", statusCode: 401);
     return Results.Json(new JsonObject

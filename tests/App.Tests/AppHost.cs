@@ -225,7 +225,8 @@ namespace App.Tests
         }
 
         public string Token(string suscripcion, string usuario, string password) =>
-            (string)Api(HttpMethod.Get, $"/api/v2/seguridadinternet/login?suscripcion={suscripcion}&usuario={usuario}&password={password}")["response"];
+            (string)Api(HttpMethod.Post, "/api/v2/seguridadinternet/login", null,
+                new JObject { { "suscripcion", suscripcion }, { "usuario", usuario }, { "password", password } })["response"];
 
         #endregion
     }

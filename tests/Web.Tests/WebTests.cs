@@ -42,7 +42,7 @@ namespace Web.Tests
         public async Task LlamadaV2Fallida_LanzaElMensajeDelServidor()
         {
             var ws = new Servicio(_server.BaseUrl);
-            var ex = await Assert.ThrowsAsync<Exception>(() => ws.GetServiceBaseV2(() => ws.Instance.GetAsyncV2<string>(LOGIN, null, Credenciales("usuario", "mal")), true));
+            var ex = await Assert.ThrowsAsync<Exception>(() => ws.GetServiceBaseV2(() => ws.Instance.PostAsyncV2<string, Dictionary<string, string>>(LOGIN, null, Credenciales("usuario", "mal")), true));
             Assert.Equal("Usuario o contraseña incorrectos", ex.Message);
 
             // Con un resultado de tipo valor ("response": null) llega el mismo sobre del servidor.
@@ -57,7 +57,7 @@ namespace Web.Tests
         public async Task LlamadaV3_DevuelveElContenido_ConElTokenEnCabecera_HastaElLogout()
         {
             var ws = new Servicio(_server.BaseUrl);
-            ws.Token = (await ws.Instance.GetAsyncV2<string>(LOGIN, null, Credenciales("usuario", "usuario"))).response;
+            ws.Token = (await ws.Instance.PostAsyncV2<string, Dictionary<string, string>>(LOGIN, null, Credenciales("usuario", "usuario"))).response;
 
             var tareas = (List<object>)await ws.GetAllEntities(TAREAS, TypeService.V3);
             Assert.Equal(new[] { "Mantenimiento preventivo", "Inventario de almacén" }, tareas.ConvertAll(t => (string)((JObject)t)["Descripcion"]));
@@ -82,6 +82,8 @@ namespace Web.Tests
 
             Assert.True(await login.LogoutAsync(_server.BaseUrl));
             Assert.Null(await login.GetTokenUsuario(_server.BaseUrl, token));
+            // Tras el logout ya no hay token actual.
+            Assert.Throws<NullReferenceException>(() => login.GetCurrentToken());
         }
 
         private static Dictionary<string, string> Credenciales(string usuario, string password) =>

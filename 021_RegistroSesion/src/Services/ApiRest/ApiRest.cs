@@ -147,7 +147,8 @@ namespace RegistroSesion.Services.ApiRest
 
         public async Task<IResponse<string>> Login(Credenciales credencial)
         {
-            return await GetAsyncV2<string>(UrlServicio.GetUrlServicio(TipoUrlServicio.Login), GlobalValues.Token, new Dictionary<string, string> { 
+            // The credentials travel in the request body, never in the address.
+            return await PostAsyncV2<string, Dictionary<string, string>>(UrlServicio.GetUrlServicio(TipoUrlServicio.Login), GlobalValues.Token, new Dictionary<string, string> { 
                 { "suscripcion", credencial.Suscripcion }
                 ,{ "usuario", credencial.Usuario }
                 ,{ "password", credencial.Password }
@@ -182,7 +183,7 @@ namespace RegistroSesion.Services.ApiRest
 
         public async Task<PermisosUsuarioEntity> GetPermisos(string suscripcion, string usuario, string password, string token)
         {
-            return await GetAsyncV3<PermisosUsuarioEntity>(UrlServicio.GetUrlServicio(TipoUrlServicio.Permisos), token, new Dictionary<string, string>{ { "suscripcion", suscripcion}
+            return await PostAsyncV3<PermisosUsuarioEntity, Dictionary<string, string>>(UrlServicio.GetUrlServicio(TipoUrlServicio.Permisos), token, new Dictionary<string, string>{ { "suscripcion", suscripcion}
                 , { "usuario", usuario },
                 { "password", password } });
         }
