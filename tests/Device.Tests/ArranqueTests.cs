@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using DeviceStub;
 using RegistroSesion.Droid;
+using RegistroSesion.Droid.Services;
 using RegistroSesion.Resources;
 using RegistroSesion.Views.Login;
 using Tests.Shared;
@@ -49,7 +50,16 @@ namespace Device.Tests
 
             Orden("tap 2");
             Orden("answer 1");
+            // Un nuevo inicio del servicio (al volver a crearse la actividad) no duplica el recordatorio.
+            var contexto = Android.App.Application.Context;
+            FormsHost.Run(() => contexto.StartService(new Android.Content.Intent(contexto, typeof(AndroidNotificationService))));
+            int recordatorios = 0;
+            Action<int, Android.App.Notification> contar = (id, n) => { if (n.Titulo == recordatorio) recordatorios++; };
+            var notificaciones = (Android.App.NotificationManager)contexto.GetSystemService(Android.Content.Context.NotificationService);
+            notificaciones.Publicada += contar;
             Assert.Contains($"{recordatorio} - {AppResourceManager.GetResource("ExisteSesionIniciada")}", Orden("wait 120"));
+            notificaciones.Publicada -= contar;
+            Assert.Equal(1, recordatorios);
         }
     }
 }

@@ -23,6 +23,7 @@ namespace RegistroSesion.Droid.Services
 
         NotificationManager _manager;
         const int _messageId = -1;
+        bool _timerActivo;
 
         public override IBinder OnBind(Intent intent)
         {
@@ -35,15 +36,22 @@ namespace RegistroSesion.Droid.Services
         {
             CreateNotificationChannel();
 
-            // The timer repeats every 120 minutes for as long as the callback returns true; the
-            // first check runs two hours after start, not immediately.
-            Device.StartTimer(TimeSpan.FromMinutes(120), () =>
+            // One timer per service, however often it is started: it repeats every 120 minutes
+            // until the service is destroyed; the first check runs two hours after start, not
+            // immediately.
+            if (!_timerActivo)
             {
-                // The web request runs off the timer callback, so the callback returns at once and
-                // keeps the timer alive.
-                Task.Run(async () => await ReminderNotificationAsync());
-                return true;
-            });
+                _timerActivo = true;
+                Device.StartTimer(TimeSpan.FromMinutes(120), () =>
+                {
+                    if (!_timerActivo)
+                        return false;
+                    // The web request runs off the timer callback, so the callback returns at once
+                    // and keeps the timer alive.
+                    Task.Run(async () => await ReminderNotificationAsync());
+                    return true;
+                });
+            }
 
             return StartCommandResult.NotSticky;
         }
@@ -120,6 +128,7 @@ namespace RegistroSesion.Droid.Services
 
         public override void OnDestroy()
         {
+            _timerActivo = false;
             StopSelf();
             StopForeground(true);
             _manager.CancelAll();
