@@ -28,7 +28,7 @@ namespace Rendara.Utils
     png,
     [Description("application/vnd.ms-powerpoint")]
     ppt,
-    [Description("image/tif")]
+    [Description("image/tiff")]
     tif,
     [Description("image/tiff")]
     tiff,

@@ -684,10 +684,11 @@ namespace Rendara.Utils
           }
 
 
-          // The message is sent as JSON to the web service rather than over SMTP.
+          // The message is sent as JSON to the web service rather than over SMTP; each attachment's
+          // content goes as its bytes (base64).
           var data = new JObject
           {
-            { "mailItem", JToken.FromObject(mail) },
+            { "mailItem", JToken.FromObject(mail, Newtonsoft.Json.JsonSerializer.Create(new Newtonsoft.Json.JsonSerializerSettings { Converters = { new StreamBytesConverter() } })) },
             { "origen", JToken.FromObject(1) }//1 informa que proviene de una APP
           };
 
@@ -780,7 +781,7 @@ namespace Rendara.Utils
       SKBitmap resultado = null;
       try
       {
-        SKManagedStream managedStream = new SKManagedStream(stream);
+        using SKManagedStream managedStream = new SKManagedStream(stream);
         resultado = SKBitmap.Decode(managedStream);
       }
       catch (Exception)
@@ -1000,6 +1001,24 @@ namespace Rendara.Utils
       }
 
       return string.Empty;
+    }
+
+    /// <summary>
+    /// Writes a stream (an attachment's content) as its bytes, which the serializer cannot read
+    /// from the stream's own properties.
+    /// </summary>
+    private class StreamBytesConverter : Newtonsoft.Json.JsonConverter<Stream>
+    {
+      public override bool CanRead => false;
+
+      public override Stream ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, Stream existingValue, bool hasExistingValue, Newtonsoft.Json.JsonSerializer serializer) => throw new NotSupportedException();
+
+      public override void WriteJson(Newtonsoft.Json.JsonWriter writer, Stream value, Newtonsoft.Json.JsonSerializer serializer)
+      {
+        var contenido = new MemoryStream();
+        value.CopyTo(contenido);
+        writer.WriteValue(contenido.ToArray());
+      }
     }
   }
 

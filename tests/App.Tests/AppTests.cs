@@ -185,6 +185,16 @@ namespace App.Tests
         }
 
         [Fact]
+        public void EnvioEmail_ConAdjuntos_LlegaAlServidor()
+        {
+            using var app = new AppHost();
+            app.Arrancar();
+            var token = app.Token("DEMO", "usuario", "usuario");
+            Assert.True(FormsHost.RunAsync(() => new Rendara.Utils.UtilsService().EnvioEmail("Cuerpo", "Asunto", "origen@example.com",
+                new[] { "destino@example.com" }, token, new[] { new byte[] { 1, 2, 3 } })).Result);
+        }
+
+        [Fact]
         public void Incidencias_ListaLasDelServidorPreseleccionaYEnviaLaEleccion()
         {
             using var app = new AppHost();

@@ -119,6 +119,8 @@ namespace Data.Tests
             Assert.True(await _utils.SendFileToAzure(suscripcion, bytes, "foto.png", "Modulo", "Sub"));
             Assert.Equal(bytes, await AzureStorage.DescargarBlob(Cuenta.Zenbetra, suscripcion, "Modulo/Sub/foto.png"));
             Assert.False(await _utils.SendFileToAzure(suscripcion, bytes, "foto.xyz", "Modulo"));
+            Assert.True(await _utils.SendFileToAzure(suscripcion, bytes, "foto.tif", "Modulo"));
+            Assert.Equal("image/tiff", (await AzureStorage.ObtenerBlob(Cuenta.Zenbetra, suscripcion, "Modulo/foto.tif")).Properties.ContentType);
         }
     }
 }
