@@ -246,12 +246,17 @@ namespace Rendara.AzureStorage
 
                     if (await container.ExistsAsync())
                     {
-                        // This is a single listing request with a null continuation token, so the
-                        // result holds at most one segment and later segments are not fetched. The
-                        // flat listing returns blobs under virtual folders too.
-                        BlobResultSegment resultado = await container.ListBlobsSegmentedAsync(prefix: prefijo, useFlatBlobListing: true, blobListingDetails: BlobListingDetails.All, maxResults: int.MaxValue, currentToken: null, options: null, operationContext: null);
-                        // Page and append blobs are filtered out; only block blobs are returned.
-                        blobs = resultado.Results.OfType<CloudBlockBlob>().ToList();
+                        // Each listing request gives one segment; the continuation token asks for the
+                        // next until there is none. The flat listing returns blobs under virtual
+                        // folders too.
+                        BlobContinuationToken continuacion = null;
+                        do
+                        {
+                            BlobResultSegment resultado = await container.ListBlobsSegmentedAsync(prefix: prefijo, useFlatBlobListing: true, blobListingDetails: BlobListingDetails.All, maxResults: int.MaxValue, currentToken: continuacion, options: null, operationContext: null);
+                            // Page and append blobs are filtered out; only block blobs are returned.
+                            blobs.AddRange(resultado.Results.OfType<CloudBlockBlob>());
+                            continuacion = resultado.ContinuationToken;
+                        } while (continuacion != null);
                     }
                 }
                 catch
@@ -459,7 +464,7 @@ namespace Rendara.AzureStorage
         }
 
         /// <summary>
-        /// Lists only the level directly under the path (hierarchical listing, first segment only).
+        /// Lists only the level directly under the path (hierarchical listing, every segment).
         /// Names come back as container-relative paths. Gives null on any failure.
         /// </summary>
         public static async Task<List<string>> GetDirArchivos(StorageAccount cuenta, string nombreContenedor, string ruta)
@@ -468,8 +473,16 @@ namespace Rendara.AzureStorage
             {
                 try
                 {
-                    return (from r in (await BlobClient(cuenta).GetContainerReference(nombreContenedor.ToLower()).GetDirectoryReference(ruta).ListBlobsSegmentedAsync(null)).Results
-                            select GetNameFromUri(r.StorageUri.PrimaryUri.ToString())).ToList();
+                    List<string> nombres = new List<string>();
+                    BlobContinuationToken continuacion = null;
+                    do
+                    {
+                        BlobResultSegment resultado = await BlobClient(cuenta).GetContainerReference(nombreContenedor.ToLower()).GetDirectoryReference(ruta).ListBlobsSegmentedAsync(continuacion);
+                        nombres.AddRange(from r in resultado.Results
+                                         select GetNameFromUri(r.StorageUri.PrimaryUri.ToString()));
+                        continuacion = resultado.ContinuationToken;
+                    } while (continuacion != null);
+                    return nombres;
                 }
                 catch (Exception)
                 {
@@ -553,10 +566,9 @@ namespace Rendara.AzureStorage
         public static async Task EliminarBlobsAnteriores(StorageAccount cuenta, string nombreContenedor, DateTime fecha, string prefijo = null)
         {
             List<CloudBlockBlob> blobs = await ObtenerBlobs(cuenta, nombreContenedor, prefijo);
-            // The comparison uses only the date of LastModified's DateTime (offset dropped)
-            // against the full fecha. So a fecha with a time of day also matches blobs from that
-            // same day.
-            foreach (CloudBlockBlob blob in blobs.Where(b => (!b.Properties.LastModified.HasValue || b.Properties.LastModified.Value.DateTime.Date < fecha)))
+            // The comparison uses only the dates of LastModified's DateTime (offset dropped) and
+            // of fecha, so blobs from fecha's own day are kept whatever its time of day.
+            foreach (CloudBlockBlob blob in blobs.Where(b => (!b.Properties.LastModified.HasValue || b.Properties.LastModified.Value.DateTime.Date < fecha.Date)))
             {
                 await EliminarBlob(cuenta, nombreContenedor, blob.Name);
             }

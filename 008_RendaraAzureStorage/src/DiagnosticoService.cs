@@ -70,7 +70,8 @@ namespace Rendara.AzureStorage
         /// </summary>
         private byte[] BackupDatabase(string databaseName, string databasePath)
         {
-            String ext = databasePath.Split('.').LastOrDefault();
+            // The extension with its dot (".db3"), or empty when the name has none.
+            String ext = Path.GetExtension(databaseName);
             string shm = $"{databasePath}-shm";
             string wal = $"{databasePath}-wal";
             string shmName = $"{databaseName}-shm";
@@ -78,10 +79,10 @@ namespace Rendara.AzureStorage
             // The zip, the copies and the database all sit in the same folder. For example, with
             // "/d/app.db3" and the name "app.db3", the copies are "/d/appCopy.db3",
             // "/d/appCopy.db3-shm" and "/d/appCopy.db3-wal", and the zip is "/d/app.zip".
-            string zipPath = databasePath.Replace("." + ext, ".zip");
-            string databaseNameCopy = databaseName.Replace("." + ext, "Copy." + ext);
-            string shmNameCopy = shmName.Replace("." + ext, "Copy." + ext);
-            string walNameCopy = walName.Replace("." + ext, "Copy." + ext);
+            string zipPath = Path.ChangeExtension(databasePath, ".zip");
+            string databaseNameCopy = Path.GetFileNameWithoutExtension(databaseName) + "Copy" + ext;
+            string shmNameCopy = databaseNameCopy + "-shm";
+            string walNameCopy = databaseNameCopy + "-wal";
             string dpcopy = databasePath.Replace(databaseName, databaseNameCopy);
             string shmcopy = shm.Replace(shmName, shmNameCopy);
             string walcopy = wal.Replace(walName, walNameCopy);

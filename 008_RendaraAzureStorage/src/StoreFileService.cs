@@ -12,13 +12,13 @@ namespace Rendara.AzureStorage
         /// </summary>
         public async Task<bool> UploadImageToAzure(string modulo, string suscripcion, int numDispositivoFrontal, string nameFile, string filePathToLoad)
         {
-            return await UploadFileToAzure(modulo, suscripcion, numDispositivoFrontal,nameFile,filePathToLoad,"application/png","png");
+            return await UploadFileToAzure(modulo, suscripcion, numDispositivoFrontal,nameFile,filePathToLoad,"image/png","png");
         }
         /// <summary>
         /// The extension is appended to nameFile, so nameFile should not already include it. An
         /// existing blob at the same path is overwritten.
         /// </summary>
-        public async Task<bool> UploadFileToAzure(string modulo, string suscripcion, int numDispositivoFrontal, string nameFile, string filePathToLoad, string format = "application/png", string extension = "png")
+        public async Task<bool> UploadFileToAzure(string modulo, string suscripcion, int numDispositivoFrontal, string nameFile, string filePathToLoad, string format = "image/png", string extension = "png")
         {
             try
             {

@@ -60,7 +60,24 @@ namespace Data.Tests
             }
             // Sólo queda la base de datos: las copias y el zip se borran.
             Assert.Equal(new[] { ruta }, Directory.GetFiles(carpeta));
+
+            // Un nombre sin extensión: se envía y la base de datos sigue intacta.
+            var sinExtension = Path.Combine(carpeta, "sesion");
+            File.WriteAllBytes(sinExtension, contenido);
+            Assert.True(await new DiagnosticoService().EnviarDatosDiagnostico("App", "sesion", sinExtension, suscripcion, 8));
+            Assert.Equal(contenido, File.ReadAllBytes(sinExtension));
             Directory.Delete(carpeta, true);
+        }
+
+        [Fact]
+        public async Task ObtenerBlobs_lee_mas_de_una_pagina()
+        {
+            // El servicio da como mucho 5000 blobs por petición.
+            var suscripcion = await NuevoContenedor(Cuenta.AlfaCloudDrive);
+            foreach (var grupo in Enumerable.Range(0, 5001).Chunk(100))
+                await Task.WhenAll(grupo.Select(i => AzureStorage.CargarBlob(Cuenta.AlfaCloudDrive, suscripcion, $"b{i}", new byte[] { 1 })));
+
+            Assert.Equal(5001, (await AzureStorage.ObtenerBlobs(Cuenta.AlfaCloudDrive, suscripcion)).Count);
         }
     }
 }
