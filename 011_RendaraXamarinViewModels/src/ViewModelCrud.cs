@@ -127,11 +127,11 @@ namespace Rendara.XamarinViewModels
                 // instance passed in. Ignoring reference loops lets cyclic graphs serialize.
                 if (parameter is T)
                 {
-                    // Runs off the UI thread, so Entity's change notification is raised from a
-                    // worker thread.
-                    await Task.Run(() =>
+                    // The copy is made off the UI thread; Entity is set back on the caller's thread,
+                    // so its change notification reaches the bindings there.
+                    Entity = await Task.Run(() =>
                     {
-                        Entity = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(parameter, MicrosoftDateFormatSettings));
+                        return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(parameter, MicrosoftDateFormatSettings));
                     });
 
                 }

@@ -119,8 +119,8 @@ namespace Rendara.XamarinViewModels
             }
             catch(Exception ex)
             {
-                // Navigation errors are swallowed here; finally still hides the indicator.
-                return;
+                // Navigation errors are shown to the user; finally still hides the indicator.
+                _dialogService.ShowError(ex.Message);
             }
             finally
             {
@@ -136,6 +136,11 @@ namespace Rendara.XamarinViewModels
                 InitOcupado(CargandoMessage);
                 // Only the item's Id is passed to the edit screen.
                 await _navigationService.NavigateToItemAsync<VM>(SelectedItem.Id, null, null, true, false);
+            }
+            catch (Exception ex)
+            {
+                // Nothing awaits this method, so a navigation error is shown here.
+                _dialogService.ShowError(ex.Message);
             }
             finally
             {

@@ -82,6 +82,11 @@ namespace UI.Tests
             DeviceStub.FormsHost.Run(() => ((ItemVM)Detail.CurrentPage.BindingContext).SaveCommand.Execute(null));
             DeviceStub.FormsHost.WaitIdle(20);
             Assert.IsType<ListaView>(Detail.CurrentPage);
+
+            // An item that cannot be opened shows the error.
+            DeviceStub.FormsHost.Run(() => ((ListVM)Detail.CurrentPage.BindingContext).SelectedItem = new Item { Id = 0 });
+            DeviceStub.FormsHost.WaitIdle(20);
+            Assert.Contains("No existe el elemento", Acr.UserDialogs.UserDialogs.Toasts);
         }
 
         [Theory]
@@ -109,6 +114,16 @@ namespace UI.Tests
                 // A failed save sends nothing and stays.
                 if (save)
                 {
+                    // The edited copy is set on the main thread, where its bindings live.
+                    UiHost.Run(async () =>
+                    {
+                        var copia = new ItemVM();
+                        bool fueraDelHiloPrincipal = true;
+                        copia.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(copia.Entity)) fueraDelHiloPrincipal = Device.IsInvokeRequired; };
+                        await copia.InitCrud(new Item { Id = 5 });
+                        Assert.False(fueraDelHiloPrincipal);
+                    });
+
                     received = null;
                     UiHost.Run(async () =>
                     {

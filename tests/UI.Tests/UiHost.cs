@@ -98,6 +98,8 @@ namespace UI.Tests
         public override Task InitCrud(int? id, object parameter2 = null, object mensaje = null) { Calls.Add($"id:{id}|{parameter2}|{mensaje}"); return base.InitCrud(id, parameter2, mensaje); }
         public override Task InitCrud(object parameter, object parameter2 = null, object mensaje = null) { Calls.Add($"{parameter}|{parameter2}|{mensaje}"); return base.InitCrud(parameter, parameter2, mensaje); }
         protected override Task<bool> SaveEntity() => Task.FromResult(SaveOk);
+        // An Id that belongs to no item cannot be loaded.
+        public override Task LoadEntity(int id) => id > 0 ? base.LoadEntity(id) : throw new KeyNotFoundException("No existe el elemento");
     }
 
     public class ListVM : ViewModelLightList<Item, ItemVM>
