@@ -23,6 +23,8 @@ namespace Rendara.XamarinViewModelsExtendido
     {
         protected ISqliteService SqliteService;
         private string _mensaje;
+        // The key of the entry form opened last, whose reply is still awaited.
+        private string _mensajeCapturado;
         private List<T> _items;
         private List<T> _itemsFiltrados;
         private T _itemSeleccionado;
@@ -183,9 +185,11 @@ namespace Rendara.XamarinViewModelsExtendido
 
         protected virtual void CapturarMensaje(string mensaje)
         {
-            // Unsubscribing first keeps one handler per key, so a repeated subscribe does not make
-            // the list reload twice.
-            MessagingCenter.Unsubscribe<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje);
+            // Unsubscribing the previous key first keeps a single handler, for the entry form
+            // opened last, so neither a repeated subscribe nor earlier keys make the list reload
+            // twice.
+            MessagingCenter.Unsubscribe<IViewModelBase, IEntidadDominioBaseConId>(this, _mensajeCapturado ?? mensaje);
+            _mensajeCapturado = mensaje;
             MessagingCenter.Subscribe<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje, async (cvm, itemDevuelto) =>
             {
                 await _navigationService.NavigateBackAsync();

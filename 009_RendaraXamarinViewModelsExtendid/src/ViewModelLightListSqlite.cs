@@ -35,6 +35,9 @@ namespace Rendara.XamarinViewModelsExtendido
 
         bool _orderAsc = true;
 
+        // The key of the detail screen opened last, whose reply is still awaited.
+        string _mensajeCapturado;
+
         #endregion
 
         #region Servicios
@@ -168,9 +171,10 @@ namespace Rendara.XamarinViewModelsExtendido
 
         protected void CapturarMensaje(string mensaje)
         {
-            // Unsubscribing first keeps a repeated call with the same key from registering the
-            // handler twice, which would reload twice per reply.
-            MessagingCenter.Unsubscribe<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje);
+            // Unsubscribing the previous key first keeps a single handler, for the screen opened
+            // last, even when an earlier screen went back without replying.
+            MessagingCenter.Unsubscribe<IViewModelBase, IEntidadDominioBaseConId>(this, _mensajeCapturado ?? mensaje);
+            _mensajeCapturado = mensaje;
             MessagingCenter.Subscribe<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje,
                 async (cvm, itemDevuelto) =>
                 {
@@ -335,6 +339,11 @@ namespace Rendara.XamarinViewModelsExtendido
         public override void Dispose()
         {
             base.Dispose();
+
+            if (_mensajeCapturado != null)
+            {
+                MessagingCenter.Unsubscribe<IViewModelBase, IEntidadDominioBaseConId>(this, _mensajeCapturado);
+            }
 
             SqliteService = null;
             LogService = null;
