@@ -44,14 +44,15 @@ namespace RegistroSesion
             }
         }
 
-		protected override void OnStart()
+		protected override async void OnStart()
 		{
 			base.OnStart();
 			// The locator must be configured first, since every later step resolves its services
 			// through it.
 			ConfigLocator();
 			InicializarLog();
-			CreateDataBase();
+			// The tables exist before the first screen opens and queries them.
+			await CreateDataBase();
 			// Dialog texts are set before the first screen opens, so dialogs shown there already
 			// use them.
 			ConfigDialogService();

@@ -29,6 +29,16 @@ namespace SQLiteNetExtensions.Attributes
     }
 
     /// <summary>
+    /// The one row (of the property's type) whose primary key this element's [ForeignKey] to that
+    /// type holds.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ManyToOneAttribute : IgnoreAttribute
+    {
+        public CascadeOperation CascadeOperations { get; set; }
+    }
+
+    /// <summary>
     /// Marks the column that holds the primary key of a row of ForeignType.
     /// </summary>
     [AttributeUsage(AttributeTargets.Property)]

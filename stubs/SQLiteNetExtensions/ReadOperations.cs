@@ -1,9 +1,10 @@
 // Stand-in for SQLiteNetExtensions.Async (not served here): reading elements together with their
-// [OneToMany] children.
+// [OneToMany] children and their [ManyToOne] row.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
 using System.Threading.Tasks;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
@@ -64,6 +65,15 @@ namespace SQLiteNetExtensionsAsync.Extensions
                     foreach (var row in rows)
                         LoadChildren(conn, row, true, true);
                 relation.SetChildren(element, rows);
+            }
+            foreach (var property in element.GetType().GetRuntimeProperties())
+            {
+                var attribute = property.GetCustomAttribute<ManyToOneAttribute>(true);
+                if (attribute == null || (onlyCascadeRead && (attribute.CascadeOperations & CascadeOperation.CascadeRead) == 0))
+                    continue;
+                var foreignKey = element.GetType().GetRuntimeProperties().FirstOrDefault(p => p.GetCustomAttribute<ForeignKeyAttribute>(true)?.ForeignType == property.PropertyType);
+                if (foreignKey != null)
+                    property.SetValue(element, conn.Find(foreignKey.GetValue(element), conn.GetMapping(property.PropertyType)));
             }
         }
     }

@@ -28,7 +28,7 @@ namespace RegistroSesion.Helpers
                 {
                     // A fresh Guid for each shot, so files in the folder never overwrite one
                     // another. Quality 25 and size 100 apply to the image as saved.
-                    var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions()
+                    using var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions()
                     {
                         Directory = "RegistroSesiones",
                         Name = string.Format("{0}.png", Guid.NewGuid()),
@@ -42,11 +42,12 @@ namespace RegistroSesion.Helpers
                     // TakePhotoAsync gives null when the user cancels the capture.
                     if (file != null)
                     {
-                        MemoryStream memoryStream = new MemoryStream();
+                        using MemoryStream memoryStream = new MemoryStream();
 
                         // The stream with rotation applied is read, so the bytes come out upright
                         // whatever the device orientation.
-                        file.GetStreamWithImageRotatedForExternalStorage().CopyTo(memoryStream);
+                        using Stream rotada = file.GetStreamWithImageRotatedForExternalStorage();
+                        rotada.CopyTo(memoryStream);
 
                         image = new ImageModel
                         {

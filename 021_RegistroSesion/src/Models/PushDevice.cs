@@ -13,9 +13,10 @@ namespace RegistroSesion.Models
         public int Plataforma { get; set; }
         public System.DateTime UltimoUso { get; set; }
         /// <summary>
-        /// Plain property with no relationship attribute, so the SQLite extensions neither load nor
-        /// save it on their own.
+        /// Not a column, and with no relationship attribute, so the SQLite extensions neither load
+        /// nor save it on their own.
         /// </summary>
+        [Ignore]
         public PushDevicePersona PushDevicePersona { get; set; }
     }
 }

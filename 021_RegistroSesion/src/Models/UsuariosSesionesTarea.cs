@@ -72,7 +72,7 @@ namespace RegistroSesion.Models
         /// <summary>
         /// Only reads are cascaded here, so saving this row does not write the Tareas item.
         /// </summary>
-        [OneToMany(CascadeOperations = CascadeOperation.CascadeRead)]
+        [ManyToOne(CascadeOperations = CascadeOperation.CascadeRead)]
         public Tareas Tarea
         {
             get => _tarea;

@@ -98,9 +98,10 @@ namespace Plugin.Media.Abstractions
     }
 
     /// <summary>
-    /// A photo saved on the device: its path and its contents.
+    /// A photo saved on the device: its path and its contents. It keeps nothing open, so
+    /// disposing it leaves the file as it is.
     /// </summary>
-    public class MediaFile
+    public class MediaFile : IDisposable
     {
         public MediaFile(string path)
         {
@@ -115,6 +116,10 @@ namespace Plugin.Media.Abstractions
         public Stream GetStreamWithImageRotatedForExternalStorage()
         {
             return File.OpenRead(Path);
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

@@ -1,6 +1,7 @@
 using Rendara.XamarinSqlite;
 using Rendara.XamarinSqliteBase;
 using MoreLinq.Experimental;
+using RegistroSesion.Helpers;
 using RegistroSesion.Models;
 using System;
 using System.Threading.Tasks;
@@ -30,9 +31,9 @@ namespace RegistroSesion.Services.SqliteCreatorService
                     await SqlCon.CreateTableAsync<Personas>().ConfigureAwait(false);
                     await SqlCon.CreateTableAsync<OpcionesUsuario>().ConfigureAwait(false);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    GlobalValues.LOG.WriteLogErr(typeof(SqliteDatabaseCreatorServiceApp).ToString(), nameof(CreateDatabaseAsync), ex);
                 }
                 await SqlCon.EnableWriteAheadLoggingAsync();
             }

@@ -101,12 +101,11 @@ namespace RegistroSesion.Services.WebService
         }
         /// <summary>
         /// Rebuilds the shared client so a changed environment takes effect; the old client is
-        /// dropped, not disposed. The field is briefly null, so a concurrent read of Instance in
-        /// that window would throw.
+        /// dropped, not disposed. The field is replaced in one step, so a concurrent read of
+        /// Instance gets the old client or the new one.
         /// </summary>
         protected void CrearNuevoRestClient()
         {
-            _restClient = null;
             GetUrlServer();
             _restClient = new Lazy<ApiRest.ApiRest>(() => new ApiRest.ApiRest(BaseWebService.ApiUri));
         }

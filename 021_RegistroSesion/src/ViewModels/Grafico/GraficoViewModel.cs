@@ -178,6 +178,10 @@ namespace RegistroSesion.ViewModels.Grafico
             var totalesSesiones = new List<string>();
             var totalesCrm = new List<string>();
 
+            // A week with no items has a maximum of 0, not the previous week's.
+            _maxSesiones = 0;
+            _maxCrm = 0;
+
             if (grafico?.ItemsSesiones != null && grafico.ItemsSesiones.Any())
             {
                 _maxSesiones = grafico?.ItemsSesiones.Max(o => o.DuracionMinutos) ?? 0;
@@ -196,13 +200,13 @@ namespace RegistroSesion.ViewModels.Grafico
             foreach (var item in _days)
             {
                 // A day with no item counts as 0 minutes.
-                decimal sesionesDurationMin = grafico?.ItemsSesiones.FirstOrDefault(o => o.Dia == item)?.DuracionMinutos ?? 0;
+                decimal sesionesDurationMin = grafico?.ItemsSesiones?.FirstOrDefault(o => o.Dia == item)?.DuracionMinutos ?? 0;
                 if (sesionesDurationMin < TOLERANCE_MIN)
                 {
                     sesionesDurationMin = 0;
                 }
 
-                decimal crmDurationMin = grafico?.ItemsCrm.FirstOrDefault(o => o.Dia == item)?.DuracionMinutos ?? 0;
+                decimal crmDurationMin = grafico?.ItemsCrm?.FirstOrDefault(o => o.Dia == item)?.DuracionMinutos ?? 0;
                 if (crmDurationMin < TOLERANCE_MIN)
                 {
                     crmDurationMin = 0;

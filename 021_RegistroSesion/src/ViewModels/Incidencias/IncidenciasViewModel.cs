@@ -195,7 +195,7 @@ namespace RegistroSesion.ViewModels.Incidencias
             if (idIncidencia is int)
             {
                 int id = (int)idIncidencia;
-                if (Incidencias.Any())
+                if (Incidencias?.Any() == true)
                 {
                     IncidenciasSelected = Incidencias.FirstOrDefault(i => i.Id == id);
                 }

@@ -75,9 +75,8 @@ namespace RegistroSesion.ViewModels.Opciones
                 var opCargadas = await _sqliteService.GetItemsWithChildrenAsync<OpcionesUsuario>();
                 // Only the first stored options row is used; any further rows are ignored.
                 Opciones = opCargadas?.FirstOrDefault();
-                // With no stored row (or a failed read leaving it null), defaults are built with
-                // automatic login switched on, matching how the login screen treats missing
-                // options.
+                // With no stored row, defaults are built with automatic login switched on, matching
+                // how the login screen treats missing options; a failed read gets them too.
                 if (Opciones == null)
                 {
                     Opciones = new OpcionesUsuario()
@@ -89,6 +88,7 @@ namespace RegistroSesion.ViewModels.Opciones
             catch (Exception ex)
             {
                 GlobalValues.LOG.WriteLogErr(nameof(OpcionesViewModel), nameof(LoadOpcionesUsuario), ex);
+                Opciones = new OpcionesUsuario() { LoginAutomatico = true };
             }
         }
 

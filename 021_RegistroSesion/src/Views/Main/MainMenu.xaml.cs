@@ -16,8 +16,8 @@ namespace RegistroSesion.Views.Main
         {
             InitializeComponent();
             CreateBaseControls(Content);
-            // Theme changes while hidden are missed, so the logo is set from the current theme
-            // here.
+            // The logo is set from the current theme here, and again each time the page appears,
+            // since theme changes while hidden are not followed.
             LoadThemeImages(Application.Current.RequestedTheme);
         }
 
@@ -56,6 +56,7 @@ namespace RegistroSesion.Views.Main
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            LoadThemeImages(Application.Current.RequestedTheme);
             Application.Current.RequestedThemeChanged += OnThemeChange;
         }
     }
