@@ -111,7 +111,6 @@ namespace UI.Tests
                 Assert.Equal(3, received.Id);
                 Assert.Single(Detail.Navigation.NavigationStack);
 
-                // A failed save sends nothing and stays.
                 if (save)
                 {
                     // The edited copy is set on the main thread, where its bindings live.
@@ -124,6 +123,7 @@ namespace UI.Tests
                         Assert.False(fueraDelHiloPrincipal);
                     });
 
+                    // A failed save sends nothing and stays.
                     received = null;
                     UiHost.Run(async () =>
                     {
