@@ -34,7 +34,7 @@ namespace Rendara.ControlsNuGet.Controls
 
             // Phase boundaries as fractions of the run. At 4000 ms the phases last 1200, 2000 and
             // 800 ms.
-            var scale = new List<double>
+            var phases = new List<double>
             {
                 0.3,
                 0.8,
@@ -75,24 +75,24 @@ namespace Rendara.ControlsNuGet.Controls
             ////------------------///
 
             //parte escala
-            mainAnimation.Add(0, scale[0], scAlfaUp);
-            mainAnimation.Add(scale[0], scale[1], scSuperUp);
-            mainAnimation.Add(scale[1], 1, scNormal);
+            mainAnimation.Add(0, phases[0], scAlfaUp);
+            mainAnimation.Add(phases[0], phases[1], scSuperUp);
+            mainAnimation.Add(phases[1], 1, scNormal);
 
             //parte rotacion
-            mainAnimation.Add(0, scale[0], rotAlfa0);
-            mainAnimation.Add(scale[0], scale[1], rotSuper0);
-            mainAnimation.Add(scale[1], 1, rotNormal0);
+            mainAnimation.Add(0, phases[0], rotAlfa0);
+            mainAnimation.Add(phases[0], phases[1], rotSuper0);
+            mainAnimation.Add(phases[1], 1, rotNormal0);
 
             //parte X
-            mainAnimation.Add(0, scale[0], XAlfa0);
-            mainAnimation.Add(scale[0], scale[1], XSuper0);
-            mainAnimation.Add(scale[1], 1, XNormal0);
+            mainAnimation.Add(0, phases[0], XAlfa0);
+            mainAnimation.Add(phases[0], phases[1], XSuper0);
+            mainAnimation.Add(phases[1], 1, XNormal0);
 
             //parte Y
-            mainAnimation.Add(0, scale[0], YAlfa0);
-            mainAnimation.Add(scale[0], scale[1], YSuper0);
-            mainAnimation.Add(scale[1], 1, YNormal0);
+            mainAnimation.Add(0, phases[0], YAlfa0);
+            mainAnimation.Add(phases[0], phases[1], YSuper0);
+            mainAnimation.Add(phases[1], 1, YNormal0);
 
             return mainAnimation;
         }
