@@ -138,17 +138,17 @@ namespace Rendara.XamarinServiciosWebExtension
                 var response = await ExecServiceBaseV2(() => instance.Invoke(), comprobarConexion);
                 return response;
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
                 // Any failure, including the server-message exception, is logged here a second
                 // time with the stack.
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name.ToString() } ", dd);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name.ToString() } ", ex);
 
                 if (thrwoException)
                 {
                     // The rethrow keeps only the message; the original type and stack trace are
                     // lost.
-                    throw new Exception(dd.Message);
+                    throw new Exception(ex.Message);
                 }
 
                 return null;
@@ -162,13 +162,13 @@ namespace Rendara.XamarinServiciosWebExtension
                 var response = await ExecServiceBaseV2(() => instance.Invoke(), comprobarConexion);
                 return response;
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name.ToString() } ", dd);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name.ToString() } ", ex);
 
                 if (thrwoException)
                 {
-                    throw new Exception(dd.Message);
+                    throw new Exception(ex.Message);
                 }
 
                 return default(T);
@@ -251,13 +251,13 @@ namespace Rendara.XamarinServiciosWebExtension
                 var response = await ExecServiceBaseV3(() => instance.Invoke(), comprobarConexion);
                 return response;
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name.ToString() } ", dd);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name.ToString() } ", ex);
 
                 if (thrwoException)
                 {
-                    throw new Exception(dd.Message);
+                    throw new Exception(ex.Message);
                 }
 
                 return null;
@@ -271,13 +271,13 @@ namespace Rendara.XamarinServiciosWebExtension
                 var response = await ExecServiceBaseV3(() => instance.Invoke(), comprobarConexion);
                 return response;
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name.ToString() } ", dd);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name.ToString() } ", ex);
 
                 if (thrwoException)
                 {
-                    throw new Exception(dd.Message);
+                    throw new Exception(ex.Message);
                 }
 
                 return default(T);
@@ -354,9 +354,9 @@ namespace Rendara.XamarinServiciosWebExtension
                 // the server itself replies false.
                 return await ExecServiceBaseV3(() => Instance.PostAsyncV3<bool, JObject>(uri, token, jsonMessage));
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "EnvioEmail", dd.Message);
+                Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "EnvioEmail", ex.Message);
                 return false;
             }
         }
