@@ -79,7 +79,7 @@ namespace Rendara.XamarinServiciosWebExtension
                         // the exception that gets thrown.
                         try
                         {
-                            var logMessage = $"Method = {instance?.Method?.Name.ToString()} \n Code = { responseSW.code } \n Message = {  responseSW.message }";
+                            var logMessage = $"Method = {instance?.Method?.Name} \n Code = { responseSW.code } \n Message = {  responseSW.message }";
                             Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "ExecServiceBase", logMessage);
                         }
                         catch (Exception)
@@ -110,7 +110,7 @@ namespace Rendara.XamarinServiciosWebExtension
                     {
                         try
                         {
-                            var logMessage = $"Method = {instance?.Method?.Name.ToString()} \n Code = { responseSW.code } \n Message = {  responseSW.message }";
+                            var logMessage = $"Method = {instance?.Method?.Name} \n Code = { responseSW.code } \n Message = {  responseSW.message }";
                             Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), nameof(GetServiceBaseV2), logMessage);
                         }
                         catch (Exception)
@@ -142,7 +142,7 @@ namespace Rendara.XamarinServiciosWebExtension
             {
                 // Any failure, including the server-message exception, is logged here a second
                 // time with the stack.
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name.ToString() } ", ex);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name } ", ex);
 
                 if (thrwoException)
                 {
@@ -164,7 +164,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
             catch (Exception ex)
             {
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name.ToString() } ", ex);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name } ", ex);
 
                 if (thrwoException)
                 {
@@ -197,7 +197,7 @@ namespace Rendara.XamarinServiciosWebExtension
                     {
                         try
                         {
-                            Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), nameof(ExecServiceBaseV3), $"Message = { instance?.Method?.Name.ToString() }");
+                            Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), nameof(ExecServiceBaseV3), $"Message = { instance?.Method?.Name }");
                         }
                         catch (Exception)
                         {
@@ -206,7 +206,7 @@ namespace Rendara.XamarinServiciosWebExtension
                     }
                     // With no server message, the exception text is the full name of the type that
                     // declared the delegate's method.
-                    throw new Exception(instance?.Method?.ReflectedType?.FullName?.ToString());
+                    throw new Exception(instance?.Method?.ReflectedType?.FullName);
                 }
             }
             return responseSW;
@@ -228,14 +228,14 @@ namespace Rendara.XamarinServiciosWebExtension
                     {
                         try
                         {
-                            Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), nameof(GetServiceBaseV3), $"Message = { instance?.Method?.Name.ToString() }");
+                            Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), nameof(GetServiceBaseV3), $"Message = { instance?.Method?.Name }");
                         }
                         catch (Exception)
                         {
                         }
 
                     }
-                    throw new Exception(instance?.Method?.ReflectedType?.FullName?.ToString());
+                    throw new Exception(instance?.Method?.ReflectedType?.FullName);
                 }
             }
             return responseSW;
@@ -253,7 +253,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
             catch (Exception ex)
             {
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name.ToString() } ", ex);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name } ", ex);
 
                 if (thrwoException)
                 {
@@ -273,7 +273,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
             catch (Exception ex)
             {
-                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name.ToString() } ", ex);
+                Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name } ", ex);
 
                 if (thrwoException)
                 {
