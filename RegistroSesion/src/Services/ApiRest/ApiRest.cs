@@ -154,7 +154,7 @@ namespace RegistroSesion.Services.ApiRest
                 ,{ "password", credencial.Password }
                 ,{ "validarpersona", "false" }
                 ,{"sesion","false"}
-                ,{"aplicacion", @"AlfaTPO-REGISTROSESIONES" }
+                ,{"aplicacion", GlobalValues.CODIGOAPLICACION }
             });
         }
 
