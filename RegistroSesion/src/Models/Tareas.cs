@@ -135,7 +135,7 @@ namespace RegistroSesion.Models
         }
 
         /// <summary>
-        /// Optional deadline end date, kept apart from Plazo. The code shown does not keep the two
+        /// Optional deadline end date, kept apart from Plazo. Nothing here keeps the two
         /// in step.
         /// </summary>
         private DateTime? _fechaFinPlazo;

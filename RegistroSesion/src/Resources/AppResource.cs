@@ -25,7 +25,7 @@ namespace RegistroSesion.Resources {
         private static global::System.Globalization.CultureInfo resourceCulture;
         
         /// <summary>
-        /// All members are static and nothing shown calls this constructor. The unused-code
+        /// All members are static and nothing calls this constructor. The unused-code
         /// analyzer warning is silenced so the internal constructor can stay without a build
         /// warning.
         /// </summary>
