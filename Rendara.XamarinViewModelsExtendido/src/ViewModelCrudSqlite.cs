@@ -106,7 +106,7 @@ namespace Rendara.XamarinViewModelsExtendido
         {
             // Sends the saved entity, which BuscadorBaseViewModel.CapturarMensaje receives to
             // close this form and reload its list.
-            MessagingCenter.Send<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje, (IEntidadDominioBaseConId)Entity);
+            MessagingCenter.Send<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje, Entity);
         }
 
         protected override async Task<bool> SaveEntity()
@@ -116,7 +116,7 @@ namespace Rendara.XamarinViewModelsExtendido
 
             // A result of 0 from the save is treated as failure. Any other value counts as
             // success.
-            return resul == 0 ? false : true;
+            return resul != 0;
         }
 
         protected override async void Remove(object obj)
@@ -150,7 +150,7 @@ namespace Rendara.XamarinViewModelsExtendido
         protected virtual void SendRemoveMessage(string mensaje)
         {
             // Sends null as the item, so receivers must handle a null payload after a delete.
-            MessagingCenter.Send<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje.ToString(), null);
+            MessagingCenter.Send<IViewModelBase, IEntidadDominioBaseConId>(this, mensaje, null);
         }
 
         protected override async Task<bool> RemoveEntity()
