@@ -5,7 +5,6 @@ using Rendara.XamarinSqliteBase;
 using Rendara.XamarinSqliteBase.Model;
 using Rendara.XamarinViewModels;
 using Rendara.XamarinViewModelsBase;
-using Rendara.XamarinViewModelsExtendido;
 using System;
 using System.Collections.Generic;
 using System.Linq;
