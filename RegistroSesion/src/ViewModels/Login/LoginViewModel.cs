@@ -128,7 +128,7 @@ namespace RegistroSesion.ViewModels.Login
         {
             try
             {
-                GlobalValues.LOG.WriteLog(LevelLog.TRACE, typeof(LoginViewModel).ToString(), nameof(SalvarVersionEnLog), "Version: 2.20.1");
+                GlobalValues.LOG.WriteLog(LevelLog.TRACE, typeof(LoginViewModel).ToString(), nameof(SalvarVersionEnLog), "Version: " + RestUtils.VERSION_APP);
             }
             catch (Exception ex)
             {
@@ -284,7 +284,7 @@ namespace RegistroSesion.ViewModels.Login
             {
                 // Group 0 means no group, so no request is made and GrupoPermisos becomes null.
                 if (GlobalValues.Tokenusuario.Grupo != 0)
-                    grupoPermisos = await _webService.GetPermisosDialogo(GlobalValues.Tokenusuario.Grupo, "AppRegistroSesiones");
+                    grupoPermisos = await _webService.GetPermisosDialogo(GlobalValues.Tokenusuario.Grupo, GlobalValues.QUATERA_ENUM_NAME);
             }
             catch (Exception ex)
             {

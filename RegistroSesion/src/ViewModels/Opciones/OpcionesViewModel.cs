@@ -34,7 +34,7 @@ namespace RegistroSesion.ViewModels.Opciones
 
         public string Titulo
         {
-            get { return $"{AppResource.Configuracion} - 2.20.1"; }
+            get { return $"{AppResource.Configuracion} - {RestUtils.VERSION_APP}"; }
         }
         #endregion
 
