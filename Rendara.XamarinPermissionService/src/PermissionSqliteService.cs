@@ -11,7 +11,6 @@ namespace Rendara.XamarinPermissionService
     public class PermissionSqliteService : PermissionService, IPermissionSqliteService
     {
         private ISqliteService _sqliteService;
-        private Grupo _grupo;
 
         public PermissionSqliteService(Grupo grupo = null) : base(grupo)
         {
