@@ -176,12 +176,10 @@ namespace RegistroSesion.ViewModels.Incidencias
             if (customParam == null)
                 throw new ArgumentException();
 
-            var paramData = customParam;
-
-            if (!(paramData.Params is object[]) || paramData.ParamName != ParamNames.INCIDENT_REGISTER)
+            if (!(customParam.Params is object[]) || customParam.ParamName != ParamNames.INCIDENT_REGISTER)
                 throw new ArgumentException();
 
-            var registroData = paramData.Params as object[];
+            var registroData = customParam.Params as object[];
 
             if (registroData[1] is string)
             {
