@@ -86,12 +86,12 @@ namespace RegistroSesion.ViewModels.Grafico
             {
                 // The old value must be compared before it is overwritten. Charts reload only when
                 // the new date falls in a different week.
-                var week = CheckWeek(_date, value);
+                var sameWeek = CheckWeek(_date, value);
 
                 _date = value;
                 OnPropertyChanged("Date");
 
-                if (!week)
+                if (!sameWeek)
                 {
                     LoadCharts();
                 }
