@@ -14,8 +14,8 @@ namespace RegistroSesion.Droid.Services
         {
             // The file lives in the app's personal folder, so every connection opens the same
             // database.
-            var databaseItem = "sesionDatabase.db";
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), databaseItem);
+            var databaseName = "sesionDatabase.db";
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), databaseName);
         }
     }
 }
