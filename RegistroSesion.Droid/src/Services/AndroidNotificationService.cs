@@ -4,6 +4,7 @@ using Android.Graphics;
 using Android.OS;
 using Android.Util;
 using AndroidX.Core.App;
+using RegistroSesion.Helpers;
 using RegistroSesion.Resources;
 using RegistroSesion.Services.WebService;
 using System;
@@ -42,7 +43,7 @@ namespace RegistroSesion.Droid.Services
             if (!_timerActivo)
             {
                 _timerActivo = true;
-                Device.StartTimer(TimeSpan.FromMinutes(120), () =>
+                Device.StartTimer(TimeSpan.FromMinutes(GlobalValues.PERIODO_NOTIFICACIONES), () =>
                 {
                     if (!_timerActivo)
                         return false;
