@@ -131,7 +131,7 @@ namespace Rendara.XamarinServiciosWebExtension
         /// <summary>
         ///     Encapsula la llamada a las RESTAPI gestionado las excepciones
         /// </summary>
-        public async Task<List<T>> GetServiceBaseV2<T>(Func<Task<IResponse<List<T>>>> instance, bool thrwoException = false, bool comprobarConexion = true)
+        public async Task<List<T>> GetServiceBaseV2<T>(Func<Task<IResponse<List<T>>>> instance, bool throwException = false, bool comprobarConexion = true)
         {
             try
             {
@@ -144,7 +144,7 @@ namespace Rendara.XamarinServiciosWebExtension
                 // time with the stack.
                 Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name } ", ex);
 
-                if (thrwoException)
+                if (throwException)
                 {
                     // The rethrow keeps only the message; the original type and stack trace are
                     // lost.
@@ -155,7 +155,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
         }
 
-        public async Task<T> GetServiceBaseV2<T>(Func<Task<IResponse<T>>> instance, bool thrwoException = false, bool comprobarConexion = true)
+        public async Task<T> GetServiceBaseV2<T>(Func<Task<IResponse<T>>> instance, bool throwException = false, bool comprobarConexion = true)
         {
             try
             {
@@ -166,7 +166,7 @@ namespace Rendara.XamarinServiciosWebExtension
             {
                 Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = { instance?.Method?.Name } ", ex);
 
-                if (thrwoException)
+                if (throwException)
                 {
                     throw new Exception(ex.Message);
                 }
@@ -244,7 +244,7 @@ namespace Rendara.XamarinServiciosWebExtension
         /// <summary>
         ///     Encapsula la llamada a las RESTAPI gestionado las excepciones
         /// </summary>
-        public async Task<List<T>> GetServiceBaseV3<T>(Func<Task<List<T>>> instance, bool thrwoException = false, bool comprobarConexion = true)
+        public async Task<List<T>> GetServiceBaseV3<T>(Func<Task<List<T>>> instance, bool throwException = false, bool comprobarConexion = true)
         {
             try
             {
@@ -255,7 +255,7 @@ namespace Rendara.XamarinServiciosWebExtension
             {
                 Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name } ", ex);
 
-                if (thrwoException)
+                if (throwException)
                 {
                     throw new Exception(ex.Message);
                 }
@@ -264,7 +264,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
         }
 
-        public async Task<T> GetServiceBaseV3<T>(Func<Task<T>> instance, bool thrwoException = false, bool comprobarConexion = true)
+        public async Task<T> GetServiceBaseV3<T>(Func<Task<T>> instance, bool throwException = false, bool comprobarConexion = true)
         {
             try
             {
@@ -275,7 +275,7 @@ namespace Rendara.XamarinServiciosWebExtension
             {
                 Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = { instance?.Method?.Name } ", ex);
 
-                if (thrwoException)
+                if (throwException)
                 {
                     throw new Exception(ex.Message);
                 }
